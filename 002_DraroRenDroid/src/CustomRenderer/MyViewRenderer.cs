@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.Graphics.Pdf;
+using Android.App;
+using Android.Webkit;
+using Android.Widget;
+using Android.OS;
+using Android.Content;
+using Android.Views;
+using Android.Graphics;
+using Xamarin.Forms;
+using DraroRen.CustomRenderer;
+using Xamarin.Forms.Platform.Android;
+using DraroRen.Droid.CustomRenderer;
+
+namespace DraroRen.Droid.CustomRenderer
+{
+    public class MyViewRenderer : ViewRenderer<View1, Android.Views.View>
+    {
+        Context con;
+        View1 view1;
+        public MyViewRenderer(Context context) : base(context)
+        {
+            con = context;
+
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<View1> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement != null)
+            {
+                view1 = e.NewElement;
+                e.NewElement.OnShareBitmap += NewElement_OnShareBitmap;
+                e.NewElement.OnPrintBitmap += NewElement_OnPrintBitmap;
+
+            }
+        }
+
+        void NewElement_OnShareBitmap(object sender, EventArgs e)
+        {
+
+            if (ViewGroup != null)
+            {
+                var grid = ViewGroup.GetChildAt(0);
+                int Width = grid.Width;
+                int Height = grid.Height;
+                Bitmap bitmap = Bitmap.CreateBitmap(Width,
+                          Height, Bitmap.Config.Argb8888);
+                Canvas canvas = new Canvas(bitmap);
+
+                ViewGroup.Draw(canvas);
+
+                using (MemoryStream stream = new MemoryStream())
+                {
+
+
+                    bitmap.Compress(Bitmap.CompressFormat.Png, 0, stream);
+
+                    PdfDocument document = new PdfDocument();
+
+                    PdfDocument.PageInfo pageInfo = new PdfDocument.PageInfo.Builder(Width, Height, 1).Create();
+                    PdfDocument.Page page = document.StartPage(pageInfo);
+
+                    BitmapFactory.Options options = new BitmapFactory.Options();
+                    options.InMutable = true;
+
+                    Bitmap resizedBitmap = BitmapFactory.DecodeByteArray(stream.ToArray(), 0, stream.ToArray().Length, options);
+
+                    page.Canvas.DrawBitmap(resizedBitmap, 0, 0, null);
+
+                    document.FinishPage(page);
+
+                    Java.IO.File app_WS = Android.App.Application.Context.GetExternalFilesDir("WS");
+                    if (!File.Exists(app_WS.Path))
+                    {
+                        Directory.CreateDirectory(app_WS.Path);
+                    }
+
+                    var filepath = (app_WS.Path + view1.vin + ".pdf");
+                    var filePathStream = new FileStream(filepath, FileMode.Create);
+                    document.WriteTo(filePathStream);
+                    filePathStream.Flush();
+                    document.Close();
+                    Intent intent = new Intent(Intent.ActionSend);
+                    Android.Net.Uri uri = Android.Net.Uri.Parse("file://" + filepath);
+                    intent.PutExtra(Intent.ExtraText, ("Window Sticker for VIN " + view1.vin + " - Mobile Inventory Search Tracker"));
+                    intent.SetType("application/pdf");
+                    intent.PutExtra(Intent.ExtraStream, uri);
+                    MainActivity main = con as MainActivity;
+                    main.StartActivity(Intent.CreateChooser(intent, "Sharing"));
+                }
+            }
+        }
+
+        void NewElement_OnPrintBitmap(object sender, EventArgs e)
+        {
+            if (ViewGroup != null)
+            {
+                var grid = ViewGroup.GetChildAt(0);
+                int Width = grid.Width;
+                int Height = grid.Height;
+                Bitmap bitmap = Bitmap.CreateBitmap(Width,
+                          Height, Bitmap.Config.Argb8888);
+                Canvas canvas = new Canvas(bitmap);
+
+                ViewGroup.Draw(canvas);
+
+                using (MemoryStream stream = new MemoryStream())
+                {
+
+                    bitmap.Compress(Bitmap.CompressFormat.Png, 0, stream);
+
+                    PdfDocument document = new PdfDocument();
+
+                    PdfDocument.PageInfo pageInfo = new PdfDocument.PageInfo.Builder(Width, Height, 1).Create();
+                    PdfDocument.Page page = document.StartPage(pageInfo);
+
+                    BitmapFactory.Options options = new BitmapFactory.Options();
+                    options.InMutable = true;
+
+                    Bitmap resizedBitmap = BitmapFactory.DecodeByteArray(stream.ToArray(), 0, stream.ToArray().Length, options);
+
+                    page.Canvas.DrawBitmap(resizedBitmap, 0, 0, null);
+
+                    document.FinishPage(page);
+
+                    Java.IO.File app_WS = Android.App.Application.Context.GetExternalFilesDir("WS");
+                    if (!File.Exists(app_WS.Path))
+                    {
+                        Directory.CreateDirectory(app_WS.Path);
+                    }
+
+                    var filepath = (app_WS.Path + view1.vin + ".pdf");
+                    var filePathStream = new FileStream(filepath, FileMode.Create);
+                    document.WriteTo(filePathStream);
+                    filePathStream.Flush();
+                    document.Close();
+
+                    string type = "application/pdf";
+
+                    Intent intent = new Intent(Intent.ActionView);
+
+                    intent.SetFlags(ActivityFlags.NoHistory | ActivityFlags.NewTask);
+                    intent.SetDataAndType(Android.Net.Uri.Parse("file://" + filepath), type);
+                    intent.AddFlags(ActivityFlags.GrantReadUriPermission);
+
+                    MainActivity main = con as MainActivity;
+                    main.StartActivity(intent);
+
+                }
+            }
+
+        }
+    }
+}

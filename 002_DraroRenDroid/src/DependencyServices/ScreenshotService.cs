@@ -1,0 +1,40 @@
+using Android.App;
+using Android.Graphics;
+using System;
+using System.IO;
+using DraroRen.DependencyServices;
+
+namespace DraroRen.Droid.DependencyServices
+{
+    public class ScreenshotService : IScreenshotService
+    {
+        public static Activity Activity { get; set; }
+
+        public byte[] CaptureAsync()
+        {
+            if (Activity == null)
+            {
+                throw new Exception("You have to set ScreenshotManager.Activity in your Android project");
+            }
+
+            // DecorView covers the whole window, including the system bar areas.
+            var view = Activity.Window.DecorView;
+
+            // Before the first layout the view measures 0x0, and CreateBitmap rejects zero
+            // dimensions.
+            var bitmap = Bitmap.CreateBitmap(view.Width, view.Height, Bitmap.Config.Argb8888);
+            var canvas = new Canvas(bitmap);
+            view.Draw(canvas);
+
+            byte[] data;
+            using (var stream = new MemoryStream())
+            {
+                // PNG is lossless, so the quality argument is ignored.
+                bitmap.Compress(Bitmap.CompressFormat.Png, 0, stream);
+                data = stream.ToArray();
+            }
+
+            return data;
+        }
+    }
+}
