@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using Plugin.InputKit.Shared.Controls;
+using CheckBox = Plugin.InputKit.Shared.Controls.CheckBox;
 
 using DraroRen.Commons;
 using DraroRen.Model;
@@ -15,13 +16,6 @@ namespace DraroRen
 {
     public partial class FilterPage : ContentPage, IConnectionCallbacks
     {
-        ObservableCollection<Filter> savedSearches, mdlYears, carlines, trims, extColors, intColors, packages, accessories, statuses;
-        MainController mc;
-        string userId;
-		public static bool isNewFilterSaved;
-		public static string filterNames;
-		GetResultRequest req;
-
         public void ConnectionWasSuccessFullWithResult(object result, string RequestID)
         {
             IsBusy = false;

@@ -1,14 +1,11 @@
 namespace DraroRen
 {
     using DraroRen.ConnectionManager;
-    using DraroRen.DAO;
     using DraroRen.Model;
-    using DraroRen.Services;
     using Newtonsoft.Json;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FilterPage : ContentPage, IConnectionCallbacks
     {
         public static bool isNewFilterSaved = false;

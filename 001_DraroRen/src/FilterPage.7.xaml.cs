@@ -3,6 +3,7 @@ using DraroRen.ConnectionManager;
 using DraroRen.Effects;
 using Plugin.InputKit.Shared.Controls;
 using Xamarin.Forms;
+using CheckBox = Plugin.InputKit.Shared.Controls.CheckBox;
 
 namespace DraroRen
 {
@@ -11,8 +12,11 @@ namespace DraroRen
         /// <summary>
         /// Row template of the accessories list.
         /// </summary>
-        private sealed partial class AccessoryCellTemplate
+        private sealed partial class AccessoriesTemplateLoader
         {
+            internal object[] parentValues;
+            internal FilterPage root;
+
             internal object LoadDataTemplate()
             {
                 return root.CreateCheckCell(root.AccessoriesChecked);
@@ -22,18 +26,116 @@ namespace DraroRen
         /// <summary>
         /// Row template of the status list.
         /// </summary>
-        private sealed class StatusCellTemplate
+        private sealed class StatusTemplateLoader
         {
             internal object[] parentValues;
             internal FilterPage root;
 
-            public StatusCellTemplate()
+            public StatusTemplateLoader()
             {
             }
 
             internal object LoadDataTemplate()
             {
                 return root.CreateCheckCell(root.StatusChecked);
+            }
+        }
+
+        /// <summary>
+        /// Row template of the saved searches list.
+        /// </summary>
+        private sealed class SavedSearchesTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateSavedSearchTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the model year list.
+        /// </summary>
+        private sealed class ModelYearTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateModelYearTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the model list.
+        /// </summary>
+        private sealed class ModelTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateCarlineTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the trim list.
+        /// </summary>
+        private sealed class TrimTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.TrimTemplate.CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the exterior color list.
+        /// </summary>
+        private sealed class ExtColorTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.ExtColorTemplate.CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the interior color list.
+        /// </summary>
+        private sealed class IntColorTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreateIntColorTemplate().CreateContent();
+            }
+        }
+
+        /// <summary>
+        /// Row template of the package list.
+        /// </summary>
+        private sealed class PackageTemplateLoader
+        {
+            internal object[] parentValues;
+            internal FilterPage root;
+
+            internal object LoadDataTemplate()
+            {
+                return root.CreatePackageTemplate().CreateContent();
             }
         }
 
@@ -81,16 +183,6 @@ namespace DraroRen
             row.Children.Add(spacer);
 
             return new ViewCell { View = row };
-        }
-
-        private object FindStaticResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out object value))
-            {
-                return value;
-            }
-
-            return Application.Current.Resources[key];
         }
     }
 }

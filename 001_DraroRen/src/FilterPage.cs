@@ -4,6 +4,18 @@ namespace DraroRen
 {
 	public partial class FilterPage : ContentPage, ConnectionManager.IConnectionCallbacks
 	{
+		private Label dealerCount;
+		private ImageButton expandSearches1, expandModelYears1, expandModel1, expandTrim1, expandExteriorColor1,
+			expandInteriorColor1, expandPackage1, expandAccessories1, expandStatus1;
+		private ListView saveSearchListView, mdlYearsListView, carlinesListView, trimListView, extColorsListView,
+			intColorsListView, packageListView, accessoryListView, statusListView;
+		private BoxView savedSearchBoxView, mdlYearsBoxView, modelBoxView, trimBoxView, extColorBoxView,
+			intColorBoxView, packageBoxView, accessoryBoxView, statusBoxView;
+		private Button nextButton, refineButton;
+		private AbsoluteLayout popupLoadingView;
+		private ActivityIndicator activityIndicator;
+		private Label lblLoadingText;
+
 		private void InitializeComponent()
 		{
 			var Root = new AbsoluteLayout();

@@ -5,6 +5,7 @@ using DraroRen.ConnectionManager;
 using DraroRen.Model;
 using DraroRen.SQLLite;
 using Plugin.InputKit.Shared.Controls;
+using CheckBox = Plugin.InputKit.Shared.Controls.CheckBox;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

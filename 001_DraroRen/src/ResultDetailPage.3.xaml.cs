@@ -1,6 +1,4 @@
 using Xamarin.Forms;
-using RestSharp;
-using HtmlAgilityPack;
 using Plugin.InputKit.Shared.Controls;
 
 namespace DraroRen
@@ -8,41 +6,6 @@ namespace DraroRen
     public partial class ResultDetailPage : ContentPage, ConnectionManager.IConnectionCallbacks
     {
         private static readonly Color ItemTextColor = Color.FromRgb(16, 16, 16);
-
-        private DataTemplate CreateNameCodeTemplate()
-        {
-            return new DataTemplate(() =>
-            {
-                var nameLabel = new Label
-                {
-                    HorizontalOptions = LayoutOptions.StartAndExpand,
-                    HorizontalTextAlignment = TextAlignment.Start,
-                    FontFamily = FindStaticResource("SemiBoldFont") as string,
-                    FontSize = 14,
-                    TextColor = ItemTextColor
-                };
-                nameLabel.SetBinding(Label.TextProperty, "name");
-
-                var codeLabel = new Label
-                {
-                    HorizontalOptions = LayoutOptions.EndAndExpand,
-                    HorizontalTextAlignment = TextAlignment.End,
-                    FontFamily = FindStaticResource("SemiBoldFont") as string,
-                    FontSize = 14,
-                    TextColor = ItemTextColor
-                };
-                codeLabel.SetBinding(Label.TextProperty, "code");
-
-                var row = new StackLayout
-                {
-                    Orientation = StackOrientation.Horizontal
-                };
-                row.Children.Add(nameLabel);
-                row.Children.Add(codeLabel);
-
-                return new ViewCell { View = row };
-            });
-        }
 
         private DataTemplate CreateBulletTemplate()
         {

@@ -20,6 +20,12 @@ namespace DraroRen
         public ResultDetailPage(Result result)
         {
             InitializeComponent();
+            packageListView.ItemTemplate = CreateNameCodeTemplate();
+            optionListView.ItemTemplate = CreateNameCodeTemplate();
+            safetyListView.ItemTemplate = FirstListItemTemplate;
+            interiorListView.ItemTemplate = SecondListItemTemplate;
+            exteriorListView.ItemTemplate = ThirdListItemTemplate;
+            engineListView.ItemTemplate = CreateBulletTemplate();
             this.Title = "WINDOW STICKER";
             this.BindingContext = this;
             this.IsBusy = true;

@@ -1,9 +1,5 @@
 using DraroRen.ConnectionManager;
 using DraroRen.CustomRenderer;
-using DraroRen.Interface;
-using DraroRen.Parsers;
-using DraroRen.Services;
-using DraroRen.ViewModels;
 using Plugin.InputKit.Shared.Controls;
 using SQLite;
 using System;
@@ -14,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DraroRen
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ResultListPage : ContentPage, IConnectionCallbacks
 	{
 		private ToolbarItem sortMenu;
@@ -436,24 +431,17 @@ namespace DraroRen
             Content = pageLayout;
         }
 
-        void ShowSortPopup(object sender, EventArgs e)
+        /// <summary>
+        /// Row template of the result list: the row that ResultListPage.xaml describes.
+        /// </summary>
+        private sealed class ResultItemTemplate
         {
-            sortOverlay.IsVisible = true;
-        }
+            internal ResultListPage root;
 
-        void ShowSavePopup(object sender, EventArgs e)
-        {
-            saveOverlay.IsVisible = true;
-        }
-
-        void OnCancelButtonClicked(object sender, EventArgs e)
-        {
-            sortOverlay.IsVisible = false;
-            saveOverlay.IsVisible = false;
-        }
-        void SortResults(object sender, EventArgs e)
-        {
-            sortOverlay.IsVisible = false;
+            internal object LoadDataTemplate()
+            {
+                return new ResultItemCell();
+            }
         }
     }
 }

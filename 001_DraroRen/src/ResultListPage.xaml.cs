@@ -727,4 +727,14 @@ namespace DraroRen
         }
     }
 
+    /// <summary>
+    /// A row of the result list, as ResultListPage.xaml describes it.
+    /// </summary>
+    public partial class ResultItemCell : ViewCell
+    {
+        public ResultItemCell()
+        {
+            InitializeComponent();
+        }
+    }
 }

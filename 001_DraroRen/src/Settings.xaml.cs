@@ -1,7 +1,6 @@
 using DraroRen.Commons;
 using DraroRen.CustomRenderer;
 using DraroRen.DependencyServices;
-using DraroRen.LorvitraModel;
 using DraroRen.SQLLite;
 using Plugin.InputKit.Shared.Controls;
 using System;
