@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DraroRen.DependencyServices;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DraroRen.Droid.FirebaseAnalytics))]
 namespace DraroRen.Droid
 {
     /// <summary>

@@ -5,6 +5,20 @@ namespace DraroRen.Droid {
 	
 	public partial class Resource {
 		
+		public partial class Drawable {
+			
+			public const int bgentry = 2131230820;
+			
+			public const int icon_dropdown = 2131230864;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Drawable() {
+			}
+		}
+		
 		public partial class Styleable {
 			
 			static Styleable() {

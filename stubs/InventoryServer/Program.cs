@@ -47,6 +47,10 @@ namespace InventoryServer
         /// </summary>
         static async Task<IResult> Handle(HttpContext http, Store store)
         {
+            lock (store.RequestPaths)
+            {
+                store.RequestPaths.Add(http.Request.Path.Value);
+            }
             var parts = (http.Request.Path.Value ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
             int n = parts.Length;
             bool post = HttpMethods.IsPost(http.Request.Method);
@@ -120,7 +124,7 @@ namespace InventoryServer
                 ("api/deleteSavedSearch", false) => StatusOk(store.DeleteSearch(Q("userId"), Q("filterName"))),
                 ("api/sendToEDW", true) => await Edw(http, store, Q("userId")),
                 ("mx/windowSticker", false) => store.Catalog.Vehicles
-                    .FirstOrDefault(v => v.Vin == Q("vin") && v.Dealer == Q("dealerCode")) is Vehicle vehicle
+                    .FirstOrDefault(v => v.Vin == Q("vin") && v.Dealer == Q("dealerCode") && !v.NoSticker) is Vehicle vehicle
                     ? Xml(new XElement("response", new XAttribute("status", "ok"), Sticker(store, vehicle)))
                     : Xml(new XElement("response", new XAttribute("status", "fail"),
                         new XElement("errors", E("error", "VIN not found")))),

@@ -26,11 +26,12 @@ namespace InventoryServer
         List<string> Warranties, int MilesPerYear, double FuelPrice);
     /// <summary>
     /// Base is the price without packages, accessories and destination fee. Eta is null when none is
-    /// known; Invoice is null when there is none.
+    /// known; Invoice is null when there is none. A vehicle not yet built may have no VIN; NoSticker marks one whose
+    /// window sticker the service does not have.
     /// </summary>
     public record Vehicle(string Vin, string Dealer, string Year, string Carline, string Trim, string Ext, string Int,
         string Status, int Days, string Eta, List<string> Packages, List<string> Accessories, int Base, int? Invoice,
-        bool NoPhoto);
+        bool NoPhoto, bool NoSticker);
     public record Catalog(List<Carline> Carlines, List<Named> ExtColors, List<Named> IntColors, List<Item> Packages,
         List<Item> Accessories, StickerTexts Texts, List<Vehicle> Vehicles);
     public record VersionInfo(string AndroidVersion, string IosVersion, string ForceUpdateA, string ForceUpdateI);
@@ -66,6 +67,11 @@ namespace InventoryServer
         /// Every sendToEDW received: the userId of the query and the raw JSON body.
         /// </summary>
         public List<(string UserId, string Body)> EdwRecords { get; } = new List<(string UserId, string Body)>();
+
+        /// <summary>
+        /// The path of every request received, oldest first.
+        /// </summary>
+        public List<string> RequestPaths { get; } = new List<string>();
 
         readonly object gate = new object();
         readonly Dictionary<string, string> sessions = new Dictionary<string, string>();

@@ -30,8 +30,7 @@ namespace DraroRen.SQLLite
 
         SQLiteManager()
         {
-            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             connection = new SQLiteConnection(Path.Combine(folder, "DraroRen.db3"));
             connection.CreateTable<Preference>();
         }

@@ -14,6 +14,7 @@ using DraroRen.CustomRenderer;
 using Xamarin.Forms.Platform.Android;
 using DraroRen.Droid.CustomRenderer;
 
+[assembly: ExportRenderer(typeof(View1), typeof(MyViewRenderer))]
 namespace DraroRen.Droid.CustomRenderer
 {
     public class MyViewRenderer : ViewRenderer<View1, Android.Views.View>
@@ -79,7 +80,7 @@ namespace DraroRen.Droid.CustomRenderer
                         Directory.CreateDirectory(app_WS.Path);
                     }
 
-                    var filepath = (app_WS.Path + view1.vin + ".pdf");
+                    var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
                     var filePathStream = new FileStream(filepath, FileMode.Create);
                     document.WriteTo(filePathStream);
                     filePathStream.Flush();
@@ -133,7 +134,7 @@ namespace DraroRen.Droid.CustomRenderer
                         Directory.CreateDirectory(app_WS.Path);
                     }
 
-                    var filepath = (app_WS.Path + view1.vin + ".pdf");
+                    var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
                     var filePathStream = new FileStream(filepath, FileMode.Create);
                     document.WriteTo(filePathStream);
                     filePathStream.Flush();

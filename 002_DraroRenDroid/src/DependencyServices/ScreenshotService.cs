@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using DraroRen.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DraroRen.Droid.DependencyServices.ScreenshotService))]
 namespace DraroRen.Droid.DependencyServices
 {
     public class ScreenshotService : IScreenshotService

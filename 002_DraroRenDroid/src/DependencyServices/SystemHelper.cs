@@ -1,3 +1,4 @@
+[assembly: Xamarin.Forms.Dependency(typeof(DraroRen.Droid.DependencyServices.SystemHelper))]
 namespace DraroRen.Droid.DependencyServices
 {
     using DraroRen.DependencyServices;

@@ -1,5 +1,6 @@
 using DraroRen.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DraroRen.Droid.DependencyServices.VersionAndBuildAndroid))]
 namespace DraroRen.Droid.DependencyServices
 {
     public class VersionAndBuildAndroid : IAppVersionAndBuild

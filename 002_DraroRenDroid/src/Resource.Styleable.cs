@@ -1,0 +1,261 @@
+// The arrays that the static constructor of Resource.Styleable in Resource.Designer.cs fills in.
+#pragma warning disable 1591
+
+namespace DraroRen.Droid {
+	
+	
+	public partial class Resource {
+		
+		public partial class Styleable {
+			
+			public static int[] ActionBar;
+			
+			public static int[] ActionBarLayout;
+			
+			public static int[] ActionMenuItemView;
+			
+			public static int[] ActionMenuView;
+			
+			public static int[] ActionMode;
+			
+			public static int[] ActivityChooserView;
+			
+			public static int[] ActivityNavigator;
+			
+			public static int[] AlertDialog;
+			
+			public static int[] AnimatedStateListDrawableCompat;
+			
+			public static int[] AnimatedStateListDrawableItem;
+			
+			public static int[] AnimatedStateListDrawableTransition;
+			
+			public static int[] AppBarLayout;
+			
+			public static int[] AppBarLayoutStates;
+			
+			public static int[] AppBarLayout_Layout;
+			
+			public static int[] AppCompatImageView;
+			
+			public static int[] AppCompatSeekBar;
+			
+			public static int[] AppCompatTextHelper;
+			
+			public static int[] AppCompatTextView;
+			
+			public static int[] AppCompatTheme;
+			
+			public static int[] BackgroundStyle;
+			
+			public static int[] Badge;
+			
+			public static int[] BottomAppBar;
+			
+			public static int[] BottomNavigationView;
+			
+			public static int[] BottomSheetBehavior_Layout;
+			
+			public static int[] ButtonBarLayout;
+			
+			public static int[] CardView;
+			
+			public static int[] CheckBoxPreference;
+			
+			public static int[] Chip;
+			
+			public static int[] ChipGroup;
+			
+			public static int[] CollapsingToolbarLayout;
+			
+			public static int[] CollapsingToolbarLayout_Layout;
+			
+			public static int[] ColorStateListItem;
+			
+			public static int[] CompoundButton;
+			
+			public static int[] CoordinatorLayout;
+			
+			public static int[] CoordinatorLayout_Layout;
+			
+			public static int[] DialogPreference;
+			
+			public static int[] DrawerArrowToggle;
+			
+			public static int[] DrawerLayout;
+			
+			public static int[] EditTextPreference;
+			
+			public static int[] ExtendedFloatingActionButton;
+			
+			public static int[] ExtendedFloatingActionButton_Behavior_Layout;
+			
+			public static int[] FloatingActionButton;
+			
+			public static int[] FloatingActionButton_Behavior_Layout;
+			
+			public static int[] FlowLayout;
+			
+			public static int[] FontFamily;
+			
+			public static int[] FontFamilyFont;
+			
+			public static int[] ForegroundLinearLayout;
+			
+			public static int[] Fragment;
+			
+			public static int[] FragmentContainerView;
+			
+			public static int[] GradientColor;
+			
+			public static int[] GradientColorItem;
+			
+			public static int[] Insets;
+			
+			public static int[] ItemsViewRendererTheme;
+			
+			public static int[] LinearLayoutCompat;
+			
+			public static int[] LinearLayoutCompat_Layout;
+			
+			public static int[] ListPopupWindow;
+			
+			public static int[] ListPreference;
+			
+			public static int[] LoadingImageView;
+			
+			public static int[] MaterialAlertDialog;
+			
+			public static int[] MaterialAlertDialogTheme;
+			
+			public static int[] MaterialAutoCompleteTextView;
+			
+			public static int[] MaterialButton;
+			
+			public static int[] MaterialButtonToggleGroup;
+			
+			public static int[] MaterialCalendar;
+			
+			public static int[] MaterialCalendarItem;
+			
+			public static int[] MaterialCardView;
+			
+			public static int[] MaterialCheckBox;
+			
+			public static int[] MaterialRadioButton;
+			
+			public static int[] MaterialShape;
+			
+			public static int[] MaterialTextAppearance;
+			
+			public static int[] MaterialTextView;
+			
+			public static int[] MenuGroup;
+			
+			public static int[] MenuItem;
+			
+			public static int[] MenuView;
+			
+			public static int[] MultiSelectListPreference;
+			
+			public static int[] NavAction;
+			
+			public static int[] NavArgument;
+			
+			public static int[] NavDeepLink;
+			
+			public static int[] NavGraphNavigator;
+			
+			public static int[] NavHost;
+			
+			public static int[] NavigationView;
+			
+			public static int[] Navigator;
+			
+			public static int[] NavInclude;
+			
+			public static int[] PopupWindow;
+			
+			public static int[] PopupWindowBackgroundState;
+			
+			public static int[] Preference;
+			
+			public static int[] PreferenceFragment;
+			
+			public static int[] PreferenceFragmentCompat;
+			
+			public static int[] PreferenceGroup;
+			
+			public static int[] PreferenceImageView;
+			
+			public static int[] PreferenceTheme;
+			
+			public static int[] RangeSlider;
+			
+			public static int[] RecycleListView;
+			
+			public static int[] RecyclerView;
+			
+			public static int[] ScrimInsetsFrameLayout;
+			
+			public static int[] ScrollingViewBehavior_Layout;
+			
+			public static int[] ScrollViewRendererTheme;
+			
+			public static int[] SearchView;
+			
+			public static int[] SeekBarPreference;
+			
+			public static int[] ShapeableImageView;
+			
+			public static int[] ShapeAppearance;
+			
+			public static int[] SignInButton;
+			
+			public static int[] Slider;
+			
+			public static int[] Snackbar;
+			
+			public static int[] SnackbarLayout;
+			
+			public static int[] Spinner;
+			
+			public static int[] StateListDrawable;
+			
+			public static int[] StateListDrawableItem;
+			
+			public static int[] SwitchCompat;
+			
+			public static int[] SwitchMaterial;
+			
+			public static int[] SwitchPreference;
+			
+			public static int[] SwitchPreferenceCompat;
+			
+			public static int[] TabItem;
+			
+			public static int[] TabLayout;
+			
+			public static int[] TextAppearance;
+			
+			public static int[] TextInputEditText;
+			
+			public static int[] TextInputLayout;
+			
+			public static int[] ThemeEnforcement;
+			
+			public static int[] Toolbar;
+			
+			public static int[] Tooltip;
+			
+			public static int[] View;
+			
+			public static int[] ViewBackgroundHelper;
+			
+			public static int[] ViewPager2;
+			
+			public static int[] ViewStubCompat;
+		}
+	}
+}
+#pragma warning restore 1591
