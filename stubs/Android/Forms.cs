@@ -24,6 +24,30 @@ namespace Xamarin.Forms
         }
     }
 
+    /// <summary>
+    /// The app's isolated storage: a folder of its files.
+    /// </summary>
+    sealed class FolderStorage : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public FolderStorage(string root) => this.root = root;
+
+        string Full(string path) => Path.Combine(root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
+    }
+
     public static class Forms
     {
         /// <summary>
@@ -95,10 +119,7 @@ namespace Xamarin.Forms
                 throw new NotSupportedException("The host stand-in loads no images or streams.");
             }
 
-            public IIsolatedStorageFile GetUserStoreForApplication()
-            {
-                throw new NotSupportedException("The host stand-in has no isolated storage.");
-            }
+            public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage(Android.App.Application.Context.GetExternalFilesDir("isolated").Path);
 
             public void OpenUriAction(Uri uri) => ActivityHost.Print("OPEN URI: " + uri);
 

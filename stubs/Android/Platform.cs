@@ -10,7 +10,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Xamarin.Forms.Internals;
@@ -158,7 +157,7 @@ namespace Xamarin.Forms.Platform.Android
         void OnAlert(Page sender, AlertArguments alert)
         {
             ActivityHost.Print("ALERT: " + alert.Title + ": " + alert.Message + " [" + (alert.Accept ?? alert.Cancel) + "]");
-            // The person taps the first button, after the current work on the main thread is done.
+            // The person taps the accept button (or the only one) once the main thread's current work is done.
             ActivityHost.Post(() => alert.SetResult(true));
         }
     }

@@ -126,6 +126,11 @@ namespace DraroRen.Tests
             ((IButtonController)button).SendClicked();
         }
 
+        protected static void Menu(Page page, string text)
+        {
+            ((IMenuItemController)page.ToolbarItems.First(item => item.Text == text)).Activate();
+        }
+
         protected static void Tap(View view)
         {
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
@@ -141,7 +146,7 @@ namespace DraroRen.Tests
 
         protected static List<string> RowTexts(ListView list)
         {
-            return Rows(list).Select(row => string.Join(" ", Descendants(row).OfType<Label>().Select(label => label.Text).Where(text => !string.IsNullOrWhiteSpace(text)))).ToList();
+            return Rows(list).Select(row => string.Join(" ", Descendants(row).OfType<Label>().Where(label => label.IsVisible).Select(label => label.Text).Where(text => !string.IsNullOrWhiteSpace(text)))).ToList();
         }
 
         /// <summary>
@@ -171,7 +176,8 @@ namespace DraroRen.Tests
         }
 
         /// <summary>
-        /// Logs in as a staff member of dealer 20345 and chooses that dealer for the search.
+        /// Logs in as a staff member of dealer 20345 and chooses that dealer (alone, or beside the ones chosen before) for
+        /// the search.
         /// </summary>
         protected static FilterPage LogInWithDealer(string userName = "dlrstaff1", string password = "Staff#345")
         {
@@ -186,7 +192,11 @@ namespace DraroRen.Tests
             WaitUntil(() => Rows(search.FindByName<ListView>("dealerListView")).Count == 1 && !search.IsBusy);
             Run(() =>
             {
-                Tap(Rows(search.FindByName<ListView>("dealerListView")).SelectMany(row => Descendants(row).OfType<CheckBox>()).First());
+                CheckBox dealer = Rows(search.FindByName<ListView>("dealerListView")).SelectMany(row => Descendants(row).OfType<CheckBox>()).First();
+                if (!dealer.IsChecked)
+                {
+                    Tap(dealer);
+                }
                 Click(search, "SEARCH INVENTORY");
             });
             return Screen<FilterPage>();
