@@ -23,10 +23,10 @@ namespace DraroRen.Tests
     {
         public readonly WebApplication Server;
         public readonly Store Store;
+        readonly string folder = Path.Combine(Path.GetTempPath(), "drarotests-" + Guid.NewGuid().ToString("N"));
 
         public ServerFixture()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "drarotests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "data"));
             Environment.SetEnvironmentVariable("DRARO_FILES", Path.Combine(folder, "files"));
             Server = InventoryServer.Server.Create(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
@@ -39,6 +39,7 @@ namespace DraroRen.Tests
         {
             ActivityHost.Stop();
             Server.StopAsync().GetAwaiter().GetResult();
+            Directory.Delete(folder, true);
         }
     }
 

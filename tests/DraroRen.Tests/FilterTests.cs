@@ -91,5 +91,22 @@ namespace DraroRen.Tests
             Choose(page, "statusListView", "PORT", "CATEGORY 5");
             Assert.Equal("YYNNY", Request(page, "statuses"));
         }
+    
+        [Fact]
+        public void TheLaterListsLoadForTheChosenTrimsAndPackagesAndAccessoriesShareOneList()
+        {
+            FilterPage page = Loaded(LogInWithDealer());
+            Choose(page, "mdlYearsListView", "2025");
+            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
+            Choose(Expand(page, "expandTrim1"), "trimListView", "SPORT");
+
+            Expand(page, "expandExteriorColor1");
+            Assert.Equal("ALL EXTERIOR COLORS", Run(() => RowTexts(Field<ListView>(page, "extColorsListView"))[0]));
+            Expand(page, "expandInteriorColor1");
+            Assert.NotEmpty(Run(() => RowTexts(Field<ListView>(page, "intColorsListView"))));
+            Choose(Expand(page, "expandPackage1"), "packageListView", "Technology Package");
+            Choose(Expand(page, "expandAccessories1"), "accessoryListView", "Rear Lip Spoiler");
+            Assert.Equal("TEC!SPL", Request(page, "packages"));
+        }
     }
 }
