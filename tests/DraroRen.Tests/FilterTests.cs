@@ -16,6 +16,17 @@ namespace DraroRen.Tests
             return Run(() => Rows(Field<ListView>(page, list)).Select(row => Descendants(row).OfType<CheckBox>().Single().IsChecked).ToArray());
         }
 
+        /// <summary>
+        /// Logged in with a dealer, model year 2025 and model Avenna chosen, and the trim list open.
+        /// </summary>
+        static FilterPage Avenna2025()
+        {
+            FilterPage page = Loaded(LogInWithDealer());
+            Choose(page, "mdlYearsListView", "2025");
+            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
+            return Expand(page, "expandTrim1");
+        }
+
         [Fact]
         public void ModelYearsLoadOnOpeningAndTheirListCollapsesAndExpands()
         {
@@ -47,10 +58,7 @@ namespace DraroRen.Tests
         [Fact]
         public void TheAllRowChecksAndUnchecksItsList()
         {
-            FilterPage page = Loaded(LogInWithDealer());
-            Choose(page, "mdlYearsListView", "2025");
-            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
-            Expand(page, "expandTrim1");
+            FilterPage page = Avenna2025();
 
             Choose(page, "trimListView", "ALL TRIMS");
             Assert.Equal(new[] { true, true, true, true }, Checks(page, "trimListView"));
@@ -68,10 +76,8 @@ namespace DraroRen.Tests
         [Fact]
         public void ANewModelYearChoiceEmptiesTheListsAfterItAndResetClearsThemAll()
         {
-            FilterPage page = Loaded(LogInWithDealer());
-            Choose(page, "mdlYearsListView", "2025");
-            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
-            Choose(Expand(page, "expandTrim1"), "trimListView", "ALL TRIMS");
+            FilterPage page = Avenna2025();
+            Choose(page, "trimListView", "ALL TRIMS");
 
             Choose(page, "mdlYearsListView", "2024");
             Assert.Equal(new[] { "2024!2025", "", "" }, new[] { Request(page, "mdlyears"), Request(page, "carlines"), Request(page, "trims") });
@@ -95,10 +101,8 @@ namespace DraroRen.Tests
         [Fact]
         public void TheLaterListsLoadForTheChosenTrimsAndPackagesAndAccessoriesShareOneList()
         {
-            FilterPage page = Loaded(LogInWithDealer());
-            Choose(page, "mdlYearsListView", "2025");
-            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
-            Choose(Expand(page, "expandTrim1"), "trimListView", "SPORT");
+            FilterPage page = Avenna2025();
+            Choose(page, "trimListView", "SPORT");
 
             Expand(page, "expandExteriorColor1");
             Assert.Equal("ALL EXTERIOR COLORS", Run(() => RowTexts(Field<ListView>(page, "extColorsListView"))[0]));

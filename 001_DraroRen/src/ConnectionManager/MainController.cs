@@ -132,7 +132,7 @@ namespace DraroRen.ConnectionManager
             DependencyService.Get<IFirebaseAnalytics>().SendEvent(Utilities.getFirebasePrintEventName(), "user_id", userId);
         }
 
-        IConnectionCallbacks Take(string requestID)
+        IConnectionCallbacks CallbacksFor(string requestID)
         {
             lock (callbacks)
             {
@@ -143,13 +143,13 @@ namespace DraroRen.ConnectionManager
 
         public void notifyHTTPRespons(object result, string RequestID)
         {
-            IConnectionCallbacks connectionCallbacks = Take(RequestID);
+            IConnectionCallbacks connectionCallbacks = CallbacksFor(RequestID);
             Device.BeginInvokeOnMainThread(() => connectionCallbacks.ConnectionWasSuccessFullWithResult(result, RequestID));
         }
 
         public void notifyHTTPError(object result, string RequestID)
         {
-            IConnectionCallbacks connectionCallbacks = Take(RequestID);
+            IConnectionCallbacks connectionCallbacks = CallbacksFor(RequestID);
             Device.BeginInvokeOnMainThread(() => connectionCallbacks.ConnectionFailedWithError(result, RequestID));
         }
     }
