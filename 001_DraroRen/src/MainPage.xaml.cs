@@ -14,7 +14,7 @@ namespace DraroRen
 {
     /// <summary>
     /// The login page: the login form, then the user's type, then FilterPage. It offers an update when the server's Android
-    /// version is newer than the app's.
+    /// version is newer than the app's, with no "Later" when the server forces it.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage, IConnectionCallbacks
@@ -102,7 +102,7 @@ namespace DraroRen
                     if (Version.TryParse(latest.androidVersion, out Version latestVersion) && Version.TryParse(current, out Version currentVersion)
                         && latestVersion > currentVersion)
                     {
-                        OfferUpdate();
+                        OfferUpdate("Y".Equals(latest.androidForceUpdate));
                     }
                 }
             }
@@ -113,12 +113,17 @@ namespace DraroRen
             }
         }
 
-        async void OfferUpdate()
+        async void OfferUpdate(bool forced)
         {
-            if (await DisplayAlert("Update", "A new version of the app is available.", "Update", "Later"))
+            if (forced)
             {
-                Device.OpenUri(new Uri(Utilities.getStoreUrl()));
+                await DisplayAlert("Update", "A new version of the app is available.", "Update");
             }
+            else if (!await DisplayAlert("Update", "A new version of the app is available.", "Update", "Later"))
+            {
+                return;
+            }
+            Device.OpenUri(new Uri(Utilities.getStoreUrl()));
         }
 
         public void ConnectionFailedWithError(object error, string RequestID)

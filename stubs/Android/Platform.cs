@@ -1,7 +1,7 @@
 // Stand-in of the Android host: Xamarin.Forms.Platform.Android (FormsAppCompatActivity, Platform, the renderer base
 // classes). The platform shows the application's pages as Android's does: the pages on screen are platform-enabled
 // with every element in them, laid out on the screen and sent Appearing and Disappearing; each element with an
-// exported renderer gets one; alerts are printed as "ALERT: <title>: <message> [<button>]" and answered with the
+// exported renderer gets one; alerts are printed as "ALERT: <title>: <message> [<button> | <button>]" and answered with the
 // accept button.
 using System;
 using System.Collections.Generic;
@@ -156,7 +156,7 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnAlert(Page sender, AlertArguments alert)
         {
-            ActivityHost.Print("ALERT: " + alert.Title + ": " + alert.Message + " [" + (alert.Accept ?? alert.Cancel) + "]");
+            ActivityHost.Print("ALERT: " + alert.Title + ": " + alert.Message + " [" + string.Join(" | ", new[] { alert.Accept, alert.Cancel }.Where(button => button != null)) + "]");
             // The person taps the accept button (or the only one) once the main thread's current work is done.
             ActivityHost.Post(() => alert.SetResult(true));
         }

@@ -21,7 +21,7 @@ namespace InventoryServer
     {
         /// <summary>
         /// Builds the app with every path mapped; the caller starts it. Ordinary ASP.NET
-        /// configuration: --urls (127.0.0.1 only), --LatestAndroidVersion.
+        /// configuration: --urls (127.0.0.1 only), --LatestAndroidVersion, --ForceUpdateA.
         /// </summary>
         public static WebApplication Create(string[] args)
         {
@@ -34,6 +34,7 @@ namespace InventoryServer
             builder.WebHost.UseUrls(urls);
             var store = Store.Load(Path.Combine(Path.GetDirectoryName(typeof(Store).Assembly.Location), "Data"));
             store.LatestAndroidVersion = builder.Configuration["LatestAndroidVersion"] ?? store.LatestAndroidVersion;
+            store.ForceUpdateA = builder.Configuration["ForceUpdateA"] ?? store.ForceUpdateA;
             builder.Services.AddSingleton(store);
             var app = builder.Build();
             app.Map("{**path}", (HttpContext http, Store s) => Handle(http, s));
@@ -69,7 +70,7 @@ namespace InventoryServer
             if (service == "api/getLatestVersion" && !post)
             {
                 return Xml(new XElement("version", E("andoidVersion", store.LatestAndroidVersion),
-                    E("iosVersion", store.Version.IosVersion), E("forceUpdateA", store.Version.ForceUpdateA),
+                    E("iosVersion", store.Version.IosVersion), E("forceUpdateA", store.ForceUpdateA),
                     E("forceUpdateI", store.Version.ForceUpdateI)));
             }
             if (store.SessionUser(http.Request.Cookies[Store.SessionCookie]) == null)

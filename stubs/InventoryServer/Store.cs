@@ -63,6 +63,7 @@ namespace InventoryServer
         public Catalog Catalog { get; private set; }
         public VersionInfo Version { get; private set; }
         public string LatestAndroidVersion { get; set; }
+        public string ForceUpdateA { get; set; }
         /// <summary>
         /// Every sendToEDW received: the userId of the query and the raw JSON body.
         /// </summary>
@@ -91,6 +92,7 @@ namespace InventoryServer
                 Version = Read<VersionInfo>("version.json"),
             };
             store.LatestAndroidVersion = store.Version.AndroidVersion;
+            store.ForceUpdateA = store.Version.ForceUpdateA;
             return store;
         }
 

@@ -61,6 +61,7 @@ namespace DraroRen.Tests
         {
             Fixture = fixture;
             Fixture.Store.LatestAndroidVersion = "1.0";
+            Fixture.Store.ForceUpdateA = "N";
             ActivityHost.Start<MainActivity>();
         }
 

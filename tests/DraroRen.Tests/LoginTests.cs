@@ -73,7 +73,18 @@ namespace DraroRen.Tests
             Fixture.Store.LatestAndroidVersion = "1.1";
             ActivityHost.Start<MainActivity>();
 
-            WaitForAlert("A new version of the app is available.");
+            Assert.EndsWith("[Update | Later]", WaitForAlert("A new version of the app is available."));
+            WaitUntil(() => ActivityHost.Log.Contains("OPEN URI: https://play.google.com/store/apps/details?id=com.example.inventory"));
+        }
+
+        [Fact]
+        public void AForcedUpdateOffersUpdateAloneAndOpensTheStore()
+        {
+            Fixture.Store.LatestAndroidVersion = "1.1";
+            Fixture.Store.ForceUpdateA = "Y";
+            ActivityHost.Start<MainActivity>();
+
+            Assert.EndsWith("A new version of the app is available. [Update]", WaitForAlert("A new version of the app is available."));
             WaitUntil(() => ActivityHost.Log.Contains("OPEN URI: https://play.google.com/store/apps/details?id=com.example.inventory"));
         }
 
