@@ -1,8 +1,8 @@
 // Stand-in of the Android host: Xamarin.Forms.Platform.Android (FormsAppCompatActivity, Platform, the renderer base
 // classes). The platform shows the application's pages as Android's does: the pages on screen are platform-enabled
 // with every element in them, laid out on the screen and sent Appearing and Disappearing; each element with an
-// exported renderer gets one; alerts are printed as "ALERT: <title>: <message> [<button> | <button>]" and answered with the
-// accept button.
+// exported renderer gets one; alerts are printed as "ALERT: <title>: <message> [<button> | <button>]" and answered
+// with the accept button.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
