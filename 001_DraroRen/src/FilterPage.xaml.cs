@@ -263,7 +263,7 @@ namespace DraroRen
                 if (!trim.Id.Equals("ALL"))
                 {
                     trim.Color = trim.RowCheck ? "Black" : "White";
-                    if (trim.RowCheck && !selectedTrims.Contains(trim.Id))
+                    if (trim.RowCheck && !("!" + selectedTrims).Contains("!" + trim.Id + "!"))
                     {
                         selectedTrims += trim.Id + "!";
                     }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Xml;
 using Xamarin.Forms;
 using System.Diagnostics;
+using System.Globalization;
 using DraroRen.Model;
 using DraroRen.SQLLite;
 
@@ -43,8 +44,11 @@ namespace DraroRen
             else
             {
                 this.IsBusy = false;
-                DisplayAlert("Alert", "Sticker Unavailable.", "Ok");
-                this.Navigation.PopAsync();
+                Device.BeginInvokeOnMainThread(() => //once this page is pushed
+                {
+                    DisplayAlert("Alert", "Sticker Unavailable.", "Ok");
+                    this.Navigation.PopAsync();
+                });
             }
 
         }
@@ -152,7 +156,10 @@ namespace DraroRen
                             vehicleDesc.Text = str1;
 
                             XmlNodeList assure = safetyDoc.GetElementsByTagName("assurance");
-                            assurance.Text = assure[0].InnerText;
+                            if (assure != null && assure.Count > 0)
+                            {
+                                assurance.Text = assure[0].InnerText;
+                            }
 
                             XmlNodeList vehicles = safetyDoc.GetElementsByTagName("vehicle");
                             if (vehicles != null && vehicles.Count > 0)
@@ -247,7 +254,7 @@ namespace DraroRen
                                                 packageObj.code = "$ " + price[0].InnerText;
                                                 try
                                                 {
-                                                    total2 = total2 + Convert.ToInt32(price[0].InnerText);
+                                                    total2 = total2 + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -309,7 +316,7 @@ namespace DraroRen
 
                                                 try
                                                 {
-                                                    total2 = total2 + Convert.ToInt32(price[0].InnerText);
+                                                    total2 = total2 + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -370,7 +377,7 @@ namespace DraroRen
                                         Console.WriteLine("city:" + cit);
                                         if (state != null && state.Count > 0)
                                         {
-                                            dlrAdd2.Text = cit.Trim() + ", " + state[0].InnerText + " " + zip[0].InnerText;
+                                            dlrAdd2.Text = cit.Trim() + ", " + state[0].InnerText + (zip != null && zip.Count > 0 ? " " + zip[0].InnerText : "");
                                         }
                                     }
 

@@ -55,8 +55,11 @@ namespace DraroRen
             }
             else
             {
-                DisplayAlert("Alert", "The filter values is not populated correctly. Please reselect filters.", "Ok");
-                Navigation.PopAsync();
+                Device.BeginInvokeOnMainThread(() => //once this page is pushed
+                {
+                    DisplayAlert("Alert", "The filter values is not populated correctly. Please reselect filters.", "Ok");
+                    Navigation.PopAsync();
+                });
             }
 
         }
@@ -159,6 +162,7 @@ namespace DraroRen
                     catch (System.Exception e)
                     {
                         //exception while retreiving data
+                        continue; //the vehicle lacks a field: it is left out of the list
                     }
                 }
                 results.Add(result);
@@ -250,11 +254,12 @@ namespace DraroRen
             {
                 switch (sortRadio.SelectedIndex)
                 {
+                    //msrp is a label ("$ 31295" or "NA"), so the longer label is the larger price
                     case 0: //price
-                        results = new ObservableCollection<Result>(results.OrderBy(x => x.msrp).ToList<Result>());
+                        results = new ObservableCollection<Result>(results.OrderBy(x => x.msrp.Length).ThenBy(x => x.msrp).ToList<Result>());
                         break;
                     case 1: //price
-                        results = new ObservableCollection<Result>(results.OrderByDescending(x => x.msrp).ToList<Result>());
+                        results = new ObservableCollection<Result>(results.OrderByDescending(x => x.msrp.Length).ThenByDescending(x => x.msrp).ToList<Result>());
                         break;
                     case 3: //days in stock
                         results = new ObservableCollection<Result>(results.OrderBy(x => x.dayinstock).ToList<Result>());
@@ -439,7 +444,7 @@ namespace DraroRen
                 intColors = convertIntColorToList(req.intcolors),
                 options = convertOptionToList(req.packages),
                 statuses = convertStatusToList(req.statuses),
-                searchTime = DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'")
+                searchTime = DateTime.UtcNow.ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'")
             };
 
             return EDWReq;

@@ -1,5 +1,6 @@
 // Stand-in of the Android host: Android.Content (Context, Intent, ActivityFlags), Android.Content.PM (the package
-// manager, which reads the app's Properties/AndroidManifest.xml) and Android.Content.Res (the app's drawables).
+// manager, which reads the app's Properties/AndroidManifest.xml) and Android.Content.Res (the app's drawables and xml
+// resources).
 using System;
 using System.IO;
 using System.Linq;
@@ -40,7 +41,22 @@ namespace Android.Content
             return new Java.IO.File(dir);
         }
 
-        public void StartActivity(Intent intent) => ActivityHost.Started(intent);
+        /// <summary>
+        /// As Android does for an app that targets API 24 or later, an intent (or the one that a chooser carries) that
+        /// hands a file:// uri to another app is refused with FileUriExposedException.
+        /// </summary>
+        public void StartActivity(Intent intent)
+        {
+            var target = intent.Extras.Get(Intent.ExtraIntent) as Intent ?? intent;
+            foreach (var uri in new[] { target.Data, target.Extras.Get(Intent.ExtraStream) as Android.Net.Uri })
+            {
+                if (uri != null && uri.ToString().StartsWith("file://") && PackageManager.TargetSdkVersion >= 24)
+                {
+                    throw new FileUriExposedException(uri + " exposed beyond app through Intent.getData()");
+                }
+            }
+            ActivityHost.Started(intent);
+        }
     }
 
     [Flags]
@@ -148,12 +164,13 @@ namespace Android.Content.PM
     /// </summary>
     public class PackageManager
     {
+        static readonly XNamespace android = "http://schemas.android.com/apk/res/android";
         readonly PackageInfo info;
+        readonly XElement manifest;
 
         internal PackageManager(string manifestPath)
         {
-            var manifest = XDocument.Load(manifestPath).Root;
-            XNamespace android = "http://schemas.android.com/apk/res/android";
+            manifest = XDocument.Load(manifestPath).Root;
             info = new PackageInfo
             {
                 PackageName = (string)manifest.Attribute("package"),
@@ -163,6 +180,21 @@ namespace Android.Content.PM
         }
 
         internal string Package => info.PackageName;
+
+        internal int TargetSdkVersion => (int?)manifest.Element("uses-sdk")?.Attribute(android + "targetSdkVersion") ?? 1;
+
+        /// <summary>
+        /// The name of the xml resource that the manifest's provider of that authority gives as its FILE_PROVIDER_PATHS,
+        /// or null.
+        /// </summary>
+        internal string ProviderPaths(string authority)
+        {
+            var resource = (string)manifest.Element("application")?.Elements("provider")
+                .FirstOrDefault(p => (string)p.Attribute(android + "authorities") == authority)?.Elements("meta-data")
+                .FirstOrDefault(m => (string)m.Attribute(android + "name") == "android.support.FILE_PROVIDER_PATHS")
+                ?.Attribute(android + "resource");
+            return resource?.Substring("@xml/".Length);
+        }
 
         public PackageInfo GetPackageInfo(string packageName, int flags)
         {
@@ -216,6 +248,14 @@ namespace Android.Content.Res
                 return new Drawable { ResourceName = name };
             }
             throw new NotFoundException("Resource ID #0x" + id.ToString("x"));
+        }
+
+        /// <summary>
+        /// The root element of Resources/xml/&lt;name&gt;.xml.
+        /// </summary>
+        internal XElement GetXml(string name)
+        {
+            return XDocument.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(app.Location), "Resources", "xml", name + ".xml")).Root;
         }
 
         public class NotFoundException : Exception

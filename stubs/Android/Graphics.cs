@@ -13,7 +13,7 @@ using Android.Views;
 
 namespace Android.Graphics
 {
-    public class Bitmap
+    public class Bitmap : IDisposable
     {
         internal static readonly byte[] PngSignature = { 137, 80, 78, 71, 13, 10, 26, 10 };
 
@@ -34,6 +34,13 @@ namespace Android.Graphics
                 throw new ArgumentException("width and height must be > 0");
             }
             return new Bitmap(width, height);
+        }
+
+        /// <summary>
+        /// The stand-in's bitmap holds no native memory: nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
@@ -127,7 +134,7 @@ namespace Android.Graphics
         }
     }
 
-    public class Canvas
+    public class Canvas : IDisposable
     {
         public Canvas(Bitmap bitmap)
         {
@@ -138,6 +145,10 @@ namespace Android.Graphics
         }
 
         public void DrawBitmap(Bitmap bitmap, float left, float top, Paint paint)
+        {
+        }
+
+        public void Dispose()
         {
         }
     }

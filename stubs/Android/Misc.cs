@@ -1,8 +1,11 @@
-// Stand-in of the Android host: the small types 002 calls (Android.Net.Uri, Android.OS.Bundle, Java.IO.File,
-// AndroidX ContextCompat, Android.Runtime.ResourceIdManager) and Firebase Analytics, which prints each event as
+// Stand-in of the Android host: the small types 002 calls (Android.Net.Uri, Android.OS.Bundle and
+// FileUriExposedException, Java.IO.File, AndroidX ContextCompat and FileProvider, Android.Runtime.ResourceIdManager)
+// and Firebase Analytics, which prints each event as
 // "ANALYTICS: <name> {k=v, ...}" instead of sending it.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using Android.App;
 using Android.Content;
 using Android.Graphics.Drawables;
@@ -12,6 +15,13 @@ namespace Android.OS
 {
     public interface IParcelable
     {
+    }
+
+    public class FileUriExposedException : Exception
+    {
+        public FileUriExposedException(string message) : base(message)
+        {
+        }
     }
 
     public class Bundle
@@ -87,6 +97,31 @@ namespace AndroidX.Core.Content
     public static class ContextCompat
     {
         public static Drawable GetDrawable(Context context, int id) => context.GetDrawable(id);
+    }
+
+    public class FileProvider
+    {
+        /// <summary>
+        /// "content://&lt;authority&gt;/&lt;root name&gt;/&lt;path in the root&gt;" for a file under one of the
+        /// external-files-path roots that the provider's FILE_PROVIDER_PATHS resource names; a file under none of
+        /// them is refused, as on Android.
+        /// </summary>
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+        {
+            var paths = context.PackageManager.ProviderPaths(authority);
+            var path = System.IO.Path.GetFullPath(file.Path);
+            foreach (var root in paths == null ? new XElement[0] : context.Resources.GetXml(paths).Elements("external-files-path"))
+            {
+                var folder = System.IO.Path.GetFullPath(System.IO.Path.Combine(context.GetExternalFilesDir(null).Path,
+                    (string)root.Attribute("path") ?? "")).TrimEnd('/') + "/";
+                if (path.StartsWith(folder))
+                {
+                    return Android.Net.Uri.Parse("content://" + authority + "/" + root.Attribute("name").Value + "/"
+                        + System.Uri.EscapeDataString(path.Substring(folder.Length)).Replace("%2F", "/"));
+                }
+            }
+            throw new ArgumentException("Failed to find configured root that contains " + file.Path);
+        }
     }
 }
 

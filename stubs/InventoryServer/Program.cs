@@ -2,6 +2,7 @@
 // the real servers. It answers the paths the app builds (.../pkmslogin.form, .../InventoryTracker/api/*,
 // .../webservices/mx/*) for every environment, computing each answer from the files in Data/ and from
 // what the app saved while it runs. It listens on 127.0.0.1 only (default http://127.0.0.1:5080).
+using System.Globalization;
 using System.Text;
 using System.Text.Json;
 using System.Xml;
@@ -216,7 +217,8 @@ namespace InventoryServer
         })));
 
         /// <summary>
-        /// The window sticker of a vehicle; packages and options are left out when it has none.
+        /// The window sticker of a vehicle; packages and options are left out when it has none, and their formatted
+        /// prices have thousands separators.
         /// </summary>
         static XElement Sticker(Store store, Vehicle v)
         {
@@ -235,12 +237,12 @@ namespace InventoryServer
             if (v.Packages.Count > 0)
             {
                 vehicle.Add(new XElement("packages", v.Packages.Select(store.PackageOf)
-                    .Select(p => new XElement("package", E("description", p.Name), E("formatted-msrp", p.Msrp)))));
+                    .Select(p => new XElement("package", E("description", p.Name), E("formatted-msrp", p.Msrp.ToString("N0", CultureInfo.InvariantCulture))))));
             }
             if (v.Accessories.Count > 0)
             {
                 vehicle.Add(new XElement("options", v.Accessories.Select(store.AccessoryOf)
-                    .Select(a => new XElement("option", E("description", a.Name), E("formattedMsrp", a.Msrp),
+                    .Select(a => new XElement("option", E("description", a.Name), E("formattedMsrp", a.Msrp.ToString("N0", CultureInfo.InvariantCulture)),
                         E("idCode", a.Code), E("msrp", a.Msrp), E("isPackage", false), E("optionTypeCode", "ACC")))));
             }
             return new XElement("windowSticker",

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using DraroRen.Commons;
@@ -53,6 +54,18 @@ namespace DraroRen.Tests
         }
 
         [Fact]
+        public void AVehicleThatLacksAFieldIsLeftOutOfTheList()
+        {
+            ResultListPage page = Search(LogInWithDealer(), "2024", new[] { "Avenna" }, "DEALER INVENTORY", "PORT");
+            const string Row = "<vehicles><vin>{0}</vin><dlrcode>20345</dlrcode>{1}<eta>0001-01-01</eta><msrp>26190</msrp><dayinstock>3</dayinstock></vehicles>";
+            string xml = "<response>" + string.Format(Row, "5LRAVB41XSA100101", "<status>Dealer Inventory</status>") + string.Format(Row, "5LRAVB41XSA100102", "") + "</response>";
+
+            Run(() => page.ConnectionWasSuccessFullWithResult(new Dictionary<string, object> { [Defines.GetResultListRequestServerHit] = xml }, Defines.GetResultListRequestServerHit));
+
+            Assert.Equal(new[] { "5LRAVB41XSA100101" }, Results(page).Select(result => result.vin));
+        }
+
+        [Fact]
         public void RefineDealerSearchFromTheResultsOpensTheDealerSearch()
         {
             ResultListPage page = Search(LogInWithDealer(), "2024", new[] { "Avenna" }, "DEALER INVENTORY", "PORT");
@@ -81,7 +94,18 @@ namespace DraroRen.Tests
         [Fact]
         public void TheFourSortsOrderTheResults()
         {
-            ResultListPage page = SearchAllStatuses(LogInWithDealer());
+            // Beside the five-digit prices, one of six digits.
+            InventoryServer.Vehicle costly = Fixture.Store.Catalog.Vehicles.First(vehicle => vehicle.Vin == "5LRCRX41XSA100397") with { Vin = "5LRCRX41XSA100999", Base = 98700 };
+            Fixture.Store.Catalog.Vehicles.Add(costly);
+            ResultListPage page;
+            try
+            {
+                page = SearchAllStatuses(LogInWithDealer());
+            }
+            finally
+            {
+                Fixture.Store.Catalog.Vehicles.Remove(costly);
+            }
 
             foreach (int order in new[] { 0, 1, 2, 3 })
             {

@@ -30,6 +30,13 @@ namespace DraroRen.Tests
             return Screen<ResultDetailPage>();
         }
 
+        const string StickerUri = "content://com.example.inventory.fileprovider/window_stickers/5LRAVS41XSA100138.pdf";
+
+        /// <summary>
+        /// The PDF that share and print write, which no stream may hold open after.
+        /// </summary>
+        static string StickerFile() => Path.Combine(Environment.GetEnvironmentVariable("DRARO_FILES"), "WS", "5LRAVS41XSA100138.pdf");
+
         static string Text(ResultDetailPage page, string name) => Run(() => page.FindByName<Label>(name).Text);
 
         static string[] Items(ResultDetailPage page, string list)
@@ -50,7 +57,7 @@ namespace DraroRen.Tests
             Assert.Equal(dealer.City + ", " + dealer.State + " " + dealer.Zip, Text(page, "dlrAdd2"));
             Assert.Equal(new[] { "Trans: 8-Speed Automatic", "Engine: 2.0L Turbo 4-Cylinder" }, new[] { Text(page, "trans"), Text(page, "engine") });
             Assert.StartsWith("Exterior: ", Text(page, "extColor"));
-            Assert.Equal(new[] { "Technology Package $ 2100" }, Items(page, "packageListView"));
+            Assert.Equal(new[] { "Technology Package $ 2,100" }, Items(page, "packageListView"));
             Assert.Equal(new[] { "Rear Lip Spoiler $ 450" }, Items(page, "optionListView"));
             Assert.Equal(new[] { "$ 27650", "$ 1095", "$ 31295" }, new[] { Text(page, "msrp"), Text(page, "destFee"), Text(page, "totalMSRP") });
             Assert.Equal(new[] { "27", "35", "$ 1750" }, new[] { Text(page, "cityMPG"), Text(page, "highwayMPG"), Text(page, "fuelCost") });
@@ -85,9 +92,10 @@ namespace DraroRen.Tests
             Intent send = (Intent)chooser.Extras.Get(Intent.ExtraIntent);
             Assert.Equal(new[] { Intent.ActionChooser, Intent.ActionSend, "application/pdf" }, new[] { chooser.Action, send.Action, send.Type });
             Assert.Equal("Window Sticker for VIN 5LRAVS41XSA100138 - Mobile Inventory Search Tracker", send.Extras.GetString(Intent.ExtraText));
-            string file = send.Extras.Get(Intent.ExtraStream).ToString().Substring("file://".Length);
-            Assert.Equal("5LRAVS41XSA100138.pdf", Path.GetFileName(file));
-            Assert.StartsWith("%PDF", File.ReadAllText(file));
+            Assert.Equal(StickerUri, send.Extras.Get(Intent.ExtraStream).ToString());
+            Assert.Equal(ActivityFlags.GrantReadUriPermission, send.Flags);
+            Assert.StartsWith("%PDF", File.ReadAllText(StickerFile()));
+            File.Open(StickerFile(), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             Assert.Contains("ANALYTICS: window_sticker_shared {user_id=dlrstaff1}", ActivityHost.Log);
         }
 
@@ -100,7 +108,8 @@ namespace DraroRen.Tests
 
             Intent view = ActivityHost.StartedIntents.Last();
             Assert.Equal(new[] { Intent.ActionView, "application/pdf" }, new[] { view.Action, view.Type });
-            Assert.True(File.Exists(view.Data.ToString().Substring("file://".Length)));
+            Assert.Equal(StickerUri, view.Data.ToString());
+            File.Open(StickerFile(), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             Assert.Equal(ActivityFlags.NoHistory | ActivityFlags.NewTask | ActivityFlags.GrantReadUriPermission, view.Flags);
             Assert.Contains("ANALYTICS: window_sticker_printed {user_id=dlrstaff1}", ActivityHost.Log);
         }

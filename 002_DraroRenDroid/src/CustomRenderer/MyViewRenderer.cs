@@ -9,6 +9,7 @@ using Android.OS;
 using Android.Content;
 using Android.Views;
 using Android.Graphics;
+using AndroidX.Core.Content;
 using Xamarin.Forms;
 using DraroRen.CustomRenderer;
 using Xamarin.Forms.Platform.Android;
@@ -31,6 +32,11 @@ namespace DraroRen.Droid.CustomRenderer
         {
             base.OnElementChanged(e);
 
+            if (e.OldElement != null)
+            {
+                e.OldElement.OnShareBitmap -= NewElement_OnShareBitmap;
+                e.OldElement.OnPrintBitmap -= NewElement_OnPrintBitmap;
+            }
             if (e.NewElement != null)
             {
                 view1 = e.NewElement;
@@ -81,15 +87,18 @@ namespace DraroRen.Droid.CustomRenderer
                     }
 
                     var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
-                    var filePathStream = new FileStream(filepath, FileMode.Create);
-                    document.WriteTo(filePathStream);
-                    filePathStream.Flush();
+                    using (var filePathStream = new FileStream(filepath, FileMode.Create))
+                    {
+                        document.WriteTo(filePathStream);
+                        filePathStream.Flush();
+                    }
                     document.Close();
                     Intent intent = new Intent(Intent.ActionSend);
-                    Android.Net.Uri uri = Android.Net.Uri.Parse("file://" + filepath);
+                    Android.Net.Uri uri = FileProvider.GetUriForFile(con, con.PackageName + ".fileprovider", new Java.IO.File(filepath));
                     intent.PutExtra(Intent.ExtraText, ("Window Sticker for VIN " + view1.vin + " - Mobile Inventory Search Tracker"));
                     intent.SetType("application/pdf");
                     intent.PutExtra(Intent.ExtraStream, uri);
+                    intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     MainActivity main = con as MainActivity;
                     main.StartActivity(Intent.CreateChooser(intent, "Sharing"));
                 }
@@ -135,9 +144,11 @@ namespace DraroRen.Droid.CustomRenderer
                     }
 
                     var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
-                    var filePathStream = new FileStream(filepath, FileMode.Create);
-                    document.WriteTo(filePathStream);
-                    filePathStream.Flush();
+                    using (var filePathStream = new FileStream(filepath, FileMode.Create))
+                    {
+                        document.WriteTo(filePathStream);
+                        filePathStream.Flush();
+                    }
                     document.Close();
 
                     string type = "application/pdf";
@@ -145,7 +156,7 @@ namespace DraroRen.Droid.CustomRenderer
                     Intent intent = new Intent(Intent.ActionView);
 
                     intent.SetFlags(ActivityFlags.NoHistory | ActivityFlags.NewTask);
-                    intent.SetDataAndType(Android.Net.Uri.Parse("file://" + filepath), type);
+                    intent.SetDataAndType(FileProvider.GetUriForFile(con, con.PackageName + ".fileprovider", new Java.IO.File(filepath)), type);
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 
                     MainActivity main = con as MainActivity;

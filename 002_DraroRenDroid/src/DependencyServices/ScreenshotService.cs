@@ -23,8 +23,8 @@ namespace DraroRen.Droid.DependencyServices
 
             // Before the first layout the view measures 0x0, and CreateBitmap rejects zero
             // dimensions.
-            var bitmap = Bitmap.CreateBitmap(view.Width, view.Height, Bitmap.Config.Argb8888);
-            var canvas = new Canvas(bitmap);
+            using var bitmap = Bitmap.CreateBitmap(view.Width, view.Height, Bitmap.Config.Argb8888);
+            using var canvas = new Canvas(bitmap);
             view.Draw(canvas);
 
             byte[] data;
