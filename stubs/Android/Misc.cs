@@ -1,7 +1,6 @@
 // Stand-in of the Android host: the small types 002 calls (Android.Net.Uri, Android.OS.Bundle and
 // FileUriExposedException, Java.IO.File, AndroidX ContextCompat and FileProvider, Android.Runtime.ResourceIdManager)
-// and Firebase Analytics, which prints each event as
-// "ANALYTICS: <name> {k=v, ...}" instead of sending it.
+// and Firebase Analytics, which prints each event as "ANALYTICS: <name> {k=v, ...}" instead of sending it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
