@@ -32,13 +32,13 @@ namespace DraroRen
 				{
 					mdlYears = new ObservableCollection<Filter>();
 					populateValues(root, mdlYears);
-					Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYears1, mdlYearsBoxView);
+					Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYearsButton, mdlYearsBoxView);
 				}
 				else if (RequestID.Equals(Defines.GetCarlinesRequestServerHit))
 				{
 					carlines = new ObservableCollection<Filter>();
 					populateValues(root, carlines);
-					Utilities.ExpandListView(carlinesListView, carlines, expandModel1, modelBoxView);
+					Utilities.ExpandListView(carlinesListView, carlines, expandModelButton, modelBoxView);
 				}
 				else if (RequestID.Equals(Defines.GetTrimsRequestServerHit))
 				{
@@ -48,7 +48,7 @@ namespace DraroRen
 					AddSelectAll(trims, "ALL TRIMS");
 
 					if (trims.Count > 0) {
-						Utilities.ExpandListView(trimListView, trims, expandTrim1, trimBoxView);
+						Utilities.ExpandListView(trimListView, trims, expandTrimButton, trimBoxView);
 					} else {
 						DisplayAlert("Alert", "No Trims found for selected values.", "Ok");
 					}
@@ -61,7 +61,7 @@ namespace DraroRen
 					AddSelectAll(extColors, "ALL EXTERIOR COLORS");
 
 					if (extColors.Count > 0) {
-						Utilities.ExpandListView(extColorsListView, extColors, expandExteriorColor1, extColorBoxView);
+						Utilities.ExpandListView(extColorsListView, extColors, expandExteriorColorButton, extColorBoxView);
 					} else {
 						DisplayAlert("Alert", "No exterior colors found for selected values.", "Ok");
 					}
@@ -74,7 +74,7 @@ namespace DraroRen
 					AddSelectAll(intColors, "ALL INTERIOR COLORS");
 
 					if (intColors.Count > 0) {
-						Utilities.ExpandListView(intColorsListView, intColors, expandInteriorColor1, intColorBoxView);
+						Utilities.ExpandListView(intColorsListView, intColors, expandInteriorColorButton, intColorBoxView);
 					} else {
 						DisplayAlert("Alert", "No interior colors found for selected values.", "Ok");
 					}
@@ -87,7 +87,7 @@ namespace DraroRen
 					AddSelectAll(accessories, "ALL ACCESSORIES");
 
 					if (accessories.Count > 0) {
-						Utilities.ExpandListView(accessoryListView, accessories, expandAccessories1, accessoryBoxView);
+						Utilities.ExpandListView(accessoryListView, accessories, expandAccessoriesButton, accessoryBoxView);
 					} else {
 						DisplayAlert("Alert", "No accessories found for selected values.", "Ok");
 					}
@@ -100,7 +100,7 @@ namespace DraroRen
 					AddSelectAll(packages, "ALL PACKAGES");
 
 					if (packages.Count > 0) {
-						Utilities.ExpandListView(packageListView, packages, expandPackage1, packageBoxView);
+						Utilities.ExpandListView(packageListView, packages, expandPackageButton, packageBoxView);
 					} else {
 						DisplayAlert("Alert", "No packages found for selected values.", "Ok");
 					}
@@ -110,7 +110,7 @@ namespace DraroRen
 				{
 					statuses = new ObservableCollection<Filter>();
 					populateStatus(root, statuses);
-					Utilities.ExpandListView(statusListView, statuses, expandStatus1, statusBoxView);
+					Utilities.ExpandListView(statusListView, statuses, expandStatusButton, statusBoxView);
 				}
 				else if (RequestID.Equals(Defines.GetSavedSearchesRequestServerHit))
 				{
@@ -145,7 +145,7 @@ namespace DraroRen
 
 					if (savedSearches.Count > 0) {
 						filterNames = "";
-						Utilities.ExpandListView(saveSearchListView, savedSearches, expandSearches1, savedSearchBoxView);
+						Utilities.ExpandListView(saveSearchListView, savedSearches, expandSavedSearchesButton, savedSearchBoxView);
 						foreach (Filter filter in savedSearches)
 						{
 							filterNames = filterNames + filter.Name;
@@ -277,7 +277,7 @@ namespace DraroRen
             }
         }
 
-        void expandSavesSearches(object sender, EventArgs e)
+        void expandSavedSearches(object sender, EventArgs e)
 		{
 			if (savedSearches.Count == 0) {
 				DisplayAlert("Alert", "No Saved Searches Available. You can save your search in the result screen.", "Ok");
@@ -285,18 +285,18 @@ namespace DraroRen
 			}
 
 			if (saveSearchListView.HeightRequest > 30)
-				Utilities.CollapseListView(saveSearchListView, expandSearches1, savedSearchBoxView);
+				Utilities.CollapseListView(saveSearchListView, expandSavedSearchesButton, savedSearchBoxView);
 			else
-				Utilities.ExpandListView(saveSearchListView, savedSearches, expandSearches1, savedSearchBoxView);
+				Utilities.ExpandListView(saveSearchListView, savedSearches, expandSavedSearchesButton, savedSearchBoxView);
 		}
 
         void expandModelYears(object sender, EventArgs e)
         {
             if (mdlYearsListView.HeightRequest > 30) {
-				Utilities.CollapseListView(mdlYearsListView, expandModelYears1, mdlYearsBoxView);
+				Utilities.CollapseListView(mdlYearsListView, expandModelYearsButton, mdlYearsBoxView);
 			} else {
                 if (mdlYears.Count > 1) {
-					Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYears1, mdlYearsBoxView);
+					Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYearsButton, mdlYearsBoxView);
 				} else {
 					IsBusy = true;
 					mc.CommonGetRequest (Utilities.getAllModelYears(), this, Defines.GetMdlYearsRequestServerHit);
@@ -312,10 +312,10 @@ namespace DraroRen
 			}
 
 			if (carlinesListView.HeightRequest > 30) {
-				Utilities.CollapseListView(carlinesListView, expandModel1, modelBoxView);
+				Utilities.CollapseListView(carlinesListView, expandModelButton, modelBoxView);
 			} else {
     			if (carlines.Count > 0) {
-    				Utilities.ExpandListView(carlinesListView, carlines, expandModel1, modelBoxView);
+    				Utilities.ExpandListView(carlinesListView, carlines, expandModelButton, modelBoxView);
     			} else {
     				IsBusy = true;
     				mc.CommonGetRequest(Utilities.getAllCarlines() + req.mdlyears, this, Defines.GetCarlinesRequestServerHit);
@@ -331,10 +331,10 @@ namespace DraroRen
 			}
 
 			if (trimListView.HeightRequest > 30) {
-				Utilities.CollapseListView(trimListView, expandTrim1, trimBoxView);
+				Utilities.CollapseListView(trimListView, expandTrimButton, trimBoxView);
 			} else {
 				if (trims.Count > 0) {
-					Utilities.ExpandListView(trimListView, trims, expandTrim1, trimBoxView);
+					Utilities.ExpandListView(trimListView, trims, expandTrimButton, trimBoxView);
 				} else {
 					IsBusy = true;
                     mc.PopulateTrimFilters(req.mdlyears, req.carlines, this, Defines.GetTrimsRequestServerHit, Utilities.getAllTrims());
@@ -349,10 +349,10 @@ namespace DraroRen
 				return;
 			}
             if (extColorsListView.HeightRequest > 30) {
-				Utilities.CollapseListView(extColorsListView, expandExteriorColor1, extColorBoxView);
+				Utilities.CollapseListView(extColorsListView, expandExteriorColorButton, extColorBoxView);
 			} else {
 				if (extColors.Count > 0) {
-					Utilities.ExpandListView(extColorsListView, extColors, expandExteriorColor1, extColorBoxView);
+					Utilities.ExpandListView(extColorsListView, extColors, expandExteriorColorButton, extColorBoxView);
 				} else {
 					IsBusy = true;
                     mc.PopulateOtherFilters(req.mdlyears, req.carlines, req.trims, this, 
@@ -369,10 +369,10 @@ namespace DraroRen
 			}
 
 			if (intColorsListView.HeightRequest > 30) {
-				Utilities.CollapseListView(intColorsListView, expandInteriorColor1, intColorBoxView);
+				Utilities.CollapseListView(intColorsListView, expandInteriorColorButton, intColorBoxView);
 			} else {
 				if (intColors.Count > 0) {
-					Utilities.ExpandListView(intColorsListView, intColors, expandInteriorColor1, intColorBoxView);
+					Utilities.ExpandListView(intColorsListView, intColors, expandInteriorColorButton, intColorBoxView);
 				} else {
 					IsBusy = true;
                     mc.PopulateOtherFilters(req.mdlyears, req.carlines, req.trims, this, 
@@ -390,10 +390,10 @@ namespace DraroRen
 			}
 
 			if (packageListView.HeightRequest > 30) {
-				Utilities.CollapseListView(packageListView, expandPackage1, packageBoxView);
+				Utilities.CollapseListView(packageListView, expandPackageButton, packageBoxView);
 			} else {
 				if (packages.Count > 0) {
-					Utilities.ExpandListView(packageListView, packages, expandPackage1, packageBoxView);
+					Utilities.ExpandListView(packageListView, packages, expandPackageButton, packageBoxView);
 				} else {
 					IsBusy = true;
                     mc.PopulateOtherFilters(req.mdlyears, req.carlines, req.trims, this, 
@@ -410,10 +410,10 @@ namespace DraroRen
 			}
 
 			if (accessoryListView.HeightRequest > 30) {
-				Utilities.CollapseListView(accessoryListView, expandAccessories1, accessoryBoxView);
+				Utilities.CollapseListView(accessoryListView, expandAccessoriesButton, accessoryBoxView);
 			} else {
 				if (accessories.Count > 0) {
-					Utilities.ExpandListView(accessoryListView, accessories, expandAccessories1, accessoryBoxView);
+					Utilities.ExpandListView(accessoryListView, accessories, expandAccessoriesButton, accessoryBoxView);
 				} else {
 					IsBusy = true;
 					mc.PopulateOtherFilters(req.mdlyears, req.carlines, req.trims, this, Defines.GetAccessoriesRequestServerHit, Utilities.getAllAccessories());
@@ -424,10 +424,10 @@ namespace DraroRen
         void expandStatus(object sender, EventArgs e)
         {
             if (statusListView.HeightRequest > 30) {
-				Utilities.CollapseListView(statusListView, expandStatus1, statusBoxView);
+				Utilities.CollapseListView(statusListView, expandStatusButton, statusBoxView);
 			} else {
 				if (statuses.Count > 0) {
-					Utilities.ExpandListView(statusListView, statuses, expandStatus1, statusBoxView);
+					Utilities.ExpandListView(statusListView, statuses, expandStatusButton, statusBoxView);
 				} else {
 					IsBusy = true;
 					mc.CommonGetRequest(Utilities.getAllStatus(), this, Defines.GetStatusRequestServerHit);
@@ -451,15 +451,15 @@ namespace DraroRen
 				filter.RowCheck = false;
 				filter.Color = "White";
 			}
-			Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYears1, mdlYearsBoxView);
+			Utilities.ExpandListView(mdlYearsListView, mdlYears, expandModelYearsButton, mdlYearsBoxView);
 
-			Utilities.CollapseListView(trimListView, expandTrim1, trimBoxView);
-			Utilities.CollapseListView(extColorsListView, expandExteriorColor1, extColorBoxView);
-			Utilities.CollapseListView(intColorsListView, expandInteriorColor1, intColorBoxView);
-			Utilities.CollapseListView(packageListView, expandPackage1, packageBoxView);
-			Utilities.CollapseListView(accessoryListView, expandAccessories1, accessoryBoxView);
-			Utilities.CollapseListView(carlinesListView, expandModel1, modelBoxView);   
-            Utilities.CollapseListView(statusListView, expandStatus1, statusBoxView);
+			Utilities.CollapseListView(trimListView, expandTrimButton, trimBoxView);
+			Utilities.CollapseListView(extColorsListView, expandExteriorColorButton, extColorBoxView);
+			Utilities.CollapseListView(intColorsListView, expandInteriorColorButton, intColorBoxView);
+			Utilities.CollapseListView(packageListView, expandPackageButton, packageBoxView);
+			Utilities.CollapseListView(accessoryListView, expandAccessoriesButton, accessoryBoxView);
+			Utilities.CollapseListView(carlinesListView, expandModelButton, modelBoxView);   
+            Utilities.CollapseListView(statusListView, expandStatusButton, statusBoxView);
 
 			req.mdlyears = "";
 			req.carlines = "";
@@ -489,7 +489,7 @@ namespace DraroRen
 		}
 
 		private void SelectAllChecked(CheckBox checkBox, ListView lv, ObservableCollection<Filter> filters){
-			SetBBC (checkBox);
+			SetBoxBackgroundColor (checkBox);
 			// 'select all' check box applies to ALL filters only
 			if ((checkBox.BindingContext as Filter).Id.Equals("ALL")) {
 				if (checkBox.IsChecked) {

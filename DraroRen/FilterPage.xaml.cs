@@ -149,7 +149,7 @@ namespace DraroRen
             if (savedSearches.Count > 0)
             {
                 filterNames = "";
-                Utilities.ExpandListView(saveSearchListView, savedSearches, expandSearches1, savedSearchBoxView);
+                Utilities.ExpandListView(saveSearchListView, savedSearches, expandSavedSearchesButton, savedSearchBoxView);
                 foreach (Filter mdlYear in savedSearches)
                 {
                     filterNames += mdlYear.Name;
@@ -157,16 +157,16 @@ namespace DraroRen
             }
             else
             {
-                Utilities.CollapseListView(saveSearchListView, expandSearches1, savedSearchBoxView);
+                Utilities.CollapseListView(saveSearchListView, expandSavedSearchesButton, savedSearchBoxView);
             }
 
-            mc.RemoveSavedSerch(userId, item.Name, this, Defines.RemoveSearchRequestServerHit);
+            mc.RemoveSavedSearch(userId, item.Name, this, Defines.RemoveSearchRequestServerHit);
         }
 
         private void MdlYearChecked(object sender, System.EventArgs e)
         {
             CheckBox cb = sender as CheckBox;
-            SetBBC(cb);
+            SetBoxBackgroundColor(cb);
             String selectedMdlYrs = "";
             foreach (Filter mdlYear in mdlYears)
             {
@@ -182,12 +182,12 @@ namespace DraroRen
                 selectedMdlYrs = selectedMdlYrs.Substring(0, selectedMdlYrs.Length - 1);
             }
 
-            Utilities.CollapseListView(trimListView, expandTrim1, trimBoxView);
-            Utilities.CollapseListView(extColorsListView, expandExteriorColor1, extColorBoxView);
-            Utilities.CollapseListView(intColorsListView, expandInteriorColor1, intColorBoxView);
-            Utilities.CollapseListView(packageListView, expandPackage1, packageBoxView);
-            Utilities.CollapseListView(accessoryListView, expandAccessories1, accessoryBoxView);
-            Utilities.CollapseListView(carlinesListView, expandModel1, modelBoxView);
+            Utilities.CollapseListView(trimListView, expandTrimButton, trimBoxView);
+            Utilities.CollapseListView(extColorsListView, expandExteriorColorButton, extColorBoxView);
+            Utilities.CollapseListView(intColorsListView, expandInteriorColorButton, intColorBoxView);
+            Utilities.CollapseListView(packageListView, expandPackageButton, packageBoxView);
+            Utilities.CollapseListView(accessoryListView, expandAccessoriesButton, accessoryBoxView);
+            Utilities.CollapseListView(carlinesListView, expandModelButton, modelBoxView);
 
             carlines = new ObservableCollection<Filter>();
             trims = new ObservableCollection<Filter>();
@@ -213,7 +213,7 @@ namespace DraroRen
                 return;
             }
 
-            SetBBC(cb);
+            SetBoxBackgroundColor(cb);
             String selectedCarlines = "";
             foreach (Filter carline in carlines)
             {
@@ -229,11 +229,11 @@ namespace DraroRen
                 selectedCarlines = selectedCarlines.Substring(0, selectedCarlines.Length - 1);
             }
 
-            Utilities.CollapseListView(trimListView, expandTrim1, trimBoxView);
-            Utilities.CollapseListView(extColorsListView, expandExteriorColor1, extColorBoxView);
-            Utilities.CollapseListView(intColorsListView, expandInteriorColor1, intColorBoxView);
-            Utilities.CollapseListView(packageListView, expandPackage1, packageBoxView);
-            Utilities.CollapseListView(accessoryListView, expandAccessories1, accessoryBoxView);
+            Utilities.CollapseListView(trimListView, expandTrimButton, trimBoxView);
+            Utilities.CollapseListView(extColorsListView, expandExteriorColorButton, extColorBoxView);
+            Utilities.CollapseListView(intColorsListView, expandInteriorColorButton, intColorBoxView);
+            Utilities.CollapseListView(packageListView, expandPackageButton, packageBoxView);
+            Utilities.CollapseListView(accessoryListView, expandAccessoriesButton, accessoryBoxView);
             trims = new ObservableCollection<Filter>();
             extColors = new ObservableCollection<Filter>();
             intColors = new ObservableCollection<Filter>();
@@ -275,10 +275,10 @@ namespace DraroRen
                 selectedTrims = selectedTrims.Substring(0, selectedTrims.Length - 1);
             }
 
-            Utilities.CollapseListView(extColorsListView, expandExteriorColor1, extColorBoxView);
-            Utilities.CollapseListView(intColorsListView, expandInteriorColor1, intColorBoxView);
-            Utilities.CollapseListView(packageListView, expandPackage1, packageBoxView);
-            Utilities.CollapseListView(accessoryListView, expandAccessories1, accessoryBoxView);
+            Utilities.CollapseListView(extColorsListView, expandExteriorColorButton, extColorBoxView);
+            Utilities.CollapseListView(intColorsListView, expandInteriorColorButton, intColorBoxView);
+            Utilities.CollapseListView(packageListView, expandPackageButton, packageBoxView);
+            Utilities.CollapseListView(accessoryListView, expandAccessoriesButton, accessoryBoxView);
             extColors = new ObservableCollection<Filter>();
             intColors = new ObservableCollection<Filter>();
             packages = new ObservableCollection<Filter>();
@@ -444,7 +444,7 @@ namespace DraroRen
         private void StatusChecked(object sender, System.EventArgs e)
         {
             CheckBox cb = sender as CheckBox;
-            SetBBC(cb);
+            SetBoxBackgroundColor(cb);
             char dSts = 'N', pSts = 'N', tSts = 'N', fSts = 'N', exSts = 'N';
             foreach (Filter status in statuses)
             {
@@ -475,7 +475,7 @@ namespace DraroRen
             req.statuses = statusFlags;
         }
 
-        private void SetBBC(CheckBox checkBox)
+        private void SetBoxBackgroundColor(CheckBox checkBox)
         {
             if (checkBox.IsChecked)
             {

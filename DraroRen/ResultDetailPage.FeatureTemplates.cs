@@ -11,9 +11,9 @@ namespace DraroRen
     {
         bool connection;
         #region list item templates
-        private static DataTemplate FirstListItemTemplate { get; } = CreateBulletItemTemplate();
-        private static DataTemplate SecondListItemTemplate { get; } = CreateBulletItemTemplate();
-        private static DataTemplate ThirdListItemTemplate { get; } = CreateBulletItemTemplate();
+        private static DataTemplate SafetyItemTemplate { get; } = CreateBulletItemTemplate();
+        private static DataTemplate InteriorItemTemplate { get; } = CreateBulletItemTemplate();
+        private static DataTemplate ExteriorItemTemplate { get; } = CreateBulletItemTemplate();
 
         private static DataTemplate CreateBulletItemTemplate()
         {

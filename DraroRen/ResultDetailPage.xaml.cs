@@ -23,9 +23,9 @@ namespace DraroRen
             InitializeComponent();
             packageListView.ItemTemplate = CreateNameCodeTemplate();
             optionListView.ItemTemplate = CreateNameCodeTemplate();
-            safetyListView.ItemTemplate = FirstListItemTemplate;
-            interiorListView.ItemTemplate = SecondListItemTemplate;
-            exteriorListView.ItemTemplate = ThirdListItemTemplate;
+            safetyListView.ItemTemplate = SafetyItemTemplate;
+            interiorListView.ItemTemplate = InteriorItemTemplate;
+            exteriorListView.ItemTemplate = ExteriorItemTemplate;
             engineListView.ItemTemplate = CreateBulletTemplate();
             this.Title = "WINDOW STICKER";
             this.BindingContext = this;
@@ -39,7 +39,7 @@ namespace DraroRen
             if (result != null)
             {
                 this.IsBusy = true;
-                mainController.GetDealerData(result.vin, result.dlrcode, this,Defines.WindowSticketRequestServerHit);
+                mainController.GetDealerData(result.vin, result.dlrcode, this,Defines.WindowStickerRequestServerHit);
             }
             else
             {
@@ -91,7 +91,7 @@ namespace DraroRen
 
      public   void ConnectionWasSuccessFullWithResult(object obj, string RequestID)
         {
-            if (RequestID.Equals(Defines.WindowSticketRequestServerHit))
+            if (RequestID.Equals(Defines.WindowStickerRequestServerHit))
             {
                 var result = (Dictionary<string, object>)obj;
                 var stringXml = (string)result[RequestID];

@@ -113,7 +113,7 @@ namespace DraroRen
                 HeightRequest = 40,
                 WidthRequest = 250
             };
-            CloseButton.Clicked += RefineFilterCliked;
+            CloseButton.Clicked += RefineFilterClicked;
             listView.Footer = CloseButton;
 
             var itemTemplate = new ResultItemTemplate { root = this };
@@ -163,7 +163,7 @@ namespace DraroRen
                 HeightRequest = 40,
                 WidthRequest = 250
             };
-            refineFilterButton.Clicked += RefineFilterCliked;
+            refineFilterButton.Clicked += RefineFilterClicked;
             NoResultSL.Children.Add(refineFilterButton);
 
             refineButton = new Button

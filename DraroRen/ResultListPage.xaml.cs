@@ -356,7 +356,7 @@ namespace DraroRen
             sortOverlay.IsVisible = false;
         }
 
-        void RefineFilterCliked(object sender, EventArgs e)
+        void RefineFilterClicked(object sender, EventArgs e)
         {
             Navigation.PopAsync();
         }
@@ -400,7 +400,7 @@ namespace DraroRen
             var trims = rootNode.GetElementsByTagName("trims");
             if (trims != null && trims.Count > 0)
             {
-                EDWreq.trims = converttrimsToList(trims[0].InnerText);
+                EDWreq.trims = convertTrimsToList(trims[0].InnerText);
             }
 
             var extcolors = rootNode.GetElementsByTagName("extcolors");
@@ -439,7 +439,7 @@ namespace DraroRen
                 dealerCodes = convertDealersToList(req.dlrCodes),
                 mdlYears = convertMdlYrToList(req.mdlyears),
                 carlines = convertCarlineToList(req.carlines),
-                trims = converttrimsToList(req.trims),
+                trims = convertTrimsToList(req.trims),
                 extColors = convertExtColorToList(req.extcolors),
                 intColors = convertIntColorToList(req.intcolors),
                 options = convertOptionToList(req.packages),
@@ -508,7 +508,7 @@ namespace DraroRen
             return returnList;
         }
 
-        List<TrimsReq> converttrimsToList(string parameter)
+        List<TrimsReq> convertTrimsToList(string parameter)
         {
             List<TrimsReq> returnList = new List<TrimsReq>();
             if (parameter.Contains("!"))

@@ -11,7 +11,7 @@ namespace DraroRen.Droid.DependencyServices
     {
         public static Activity Activity { get; set; }
 
-        public byte[] CaptureAsync()
+        public byte[] Capture()
         {
             if (Activity == null)
             {

@@ -29,7 +29,7 @@ namespace DraroRen.Commons
         public const string SaveSearchRequestServerHit = "Save Search";
         public const string SaveSearchEDWRequestServerHit = "Save Search To EDW";
         public const string RemoveSearchRequestServerHit = "Remove Saved Search";
-        public const string WindowSticketRequestServerHit = "Window Sticker";
+        public const string WindowStickerRequestServerHit = "Window Sticker";
 
         /// <summary>
         /// Keys of the dictionaries handed to the callbacks: the error message of a failed request, and the cookies that a

@@ -6,7 +6,7 @@ namespace DraroRen.ConnectionManager
     /// </summary>
     public interface INetworkCommunicationListener
     {
-        void notifyHTTPRespons(System.Object result, string RequestID);
+        void notifyHTTPResponse(System.Object result, string RequestID);
         void notifyHTTPError(System.Object result, string RequestID);
     }
 }

@@ -96,7 +96,7 @@ namespace DraroRen.ConnectionManager
             Send(Utilities.saveSearch(), "application/xml", ToXml(request), connectionCallbacks, requestID);
         }
 
-        public void RemoveSavedSerch(string userId, string filterName, IConnectionCallbacks connectionCallbacks, string requestID)
+        public void RemoveSavedSearch(string userId, string filterName, IConnectionCallbacks connectionCallbacks, string requestID)
         {
             CommonGetRequest(Utilities.deleteSaveSearch() + "userId=" + Escape(userId) + "&filterName=" + Escape(filterName), connectionCallbacks, requestID);
         }
@@ -141,7 +141,7 @@ namespace DraroRen.ConnectionManager
             }
         }
 
-        public void notifyHTTPRespons(object result, string RequestID)
+        public void notifyHTTPResponse(object result, string RequestID)
         {
             IConnectionCallbacks connectionCallbacks = CallbacksFor(RequestID);
             Device.BeginInvokeOnMainThread(() => connectionCallbacks.ConnectionWasSuccessFullWithResult(result, RequestID));

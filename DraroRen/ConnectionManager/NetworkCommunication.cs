@@ -64,7 +64,7 @@ namespace DraroRen.ConnectionManager
                     {
                         result[Defines.KeyConnectionResponseCookies] = string.Join("; ", setCookies.Select(cookie => cookie.Split(';')[0]));
                     }
-                    listener.notifyHTTPRespons(result, requestID);
+                    listener.notifyHTTPResponse(result, requestID);
                 }
             }
             catch (Exception e)

@@ -8,7 +8,7 @@ namespace DraroRen.DependencyServices
         /// <summary>
         /// Returns the captured image bytes directly; callers get no Task to await.
         /// </summary>
-        Byte [] CaptureAsync();
+        Byte [] Capture();
 
     }
 }

@@ -36,7 +36,7 @@ namespace DraroRen.Tests
             Start();
 
             Assert.Equal(new[] { "1.0", "1" }, Run(() => new[] { DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber(), DependencyService.Get<IAppVersionAndBuild>().GetBuildNumber() }));
-            byte[] png = Run(() => DependencyService.Get<IScreenshotService>().CaptureAsync());
+            byte[] png = Run(() => DependencyService.Get<IScreenshotService>().Capture());
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
             Assert.Equal(new[] { System.IO.Path.GetTempPath(), "sans-serif" }, Run(() => new[] { DependencyService.Get<ISystemHelper>().GetTemporaryDirectory(), DependencyService.Get<ISystemHelper>().GetDefaultSystemFont() }));
             Run(() => DependencyService.Get<IFirebaseAnalytics>().SendEvent("qa_test_event", new Dictionary<string, object> { { "a", "1" }, { "b", "2" } }));

@@ -23,8 +23,8 @@ namespace DraroRen.Tests
         {
             FilterPage page = Loaded(LogInWithDealer());
             Choose(page, "mdlYearsListView", "2025");
-            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
-            return Expand(page, "expandTrim1");
+            Choose(Expand(page, "expandModelButton"), "carlinesListView", "Avenna");
+            return Expand(page, "expandTrimButton");
         }
 
         [Fact]
@@ -33,9 +33,9 @@ namespace DraroRen.Tests
             FilterPage page = Loaded(LogInWithDealer());
 
             Assert.Equal(new[] { "2024", "2025" }, Run(() => RowTexts(Field<ListView>(page, "mdlYearsListView"))));
-            Expand(page, "expandModelYears1");
+            Expand(page, "expandModelYearsButton");
             Assert.Equal(0, Run(() => Field<ListView>(page, "mdlYearsListView").HeightRequest));
-            Expand(page, "expandModelYears1");
+            Expand(page, "expandModelYearsButton");
             Assert.Equal(2, Run(() => Rows(Field<ListView>(page, "mdlYearsListView")).Count));
         }
 
@@ -44,13 +44,13 @@ namespace DraroRen.Tests
         {
             FilterPage page = Loaded(LogInWithDealer());
 
-            Expand(page, "expandModel1");
+            Expand(page, "expandModelButton");
             WaitForAlert("Please select model year(s).");
             Choose(page, "mdlYearsListView", "2025");
-            Expand(page, "expandTrim1");
+            Expand(page, "expandTrimButton");
             WaitForAlert("Please select model year(s) and model(s).");
-            Choose(Expand(page, "expandModel1"), "carlinesListView", "Avenna");
-            Expand(page, "expandPackage1");
+            Choose(Expand(page, "expandModelButton"), "carlinesListView", "Avenna");
+            Expand(page, "expandPackageButton");
             WaitForAlert("Please select model year(s), model(s) and trim(s).");
             Assert.Equal(0, Run(() => Rows(Field<ListView>(page, "packageListView")).Count));
         }
@@ -91,7 +91,7 @@ namespace DraroRen.Tests
         [Fact]
         public void TheStatusesDefaultToDealerInventory()
         {
-            FilterPage page = Expand(Loaded(LogInWithDealer()), "expandStatus1");
+            FilterPage page = Expand(Loaded(LogInWithDealer()), "expandStatusButton");
 
             Assert.Equal(new[] { true, false, false, false, false }, Checks(page, "statusListView"));
             Choose(page, "statusListView", "PORT", "CATEGORY 5");
@@ -104,12 +104,12 @@ namespace DraroRen.Tests
             FilterPage page = Avenna2025();
             Choose(page, "trimListView", "SPORT");
 
-            Expand(page, "expandExteriorColor1");
+            Expand(page, "expandExteriorColorButton");
             Assert.Equal("ALL EXTERIOR COLORS", Run(() => RowTexts(Field<ListView>(page, "extColorsListView"))[0]));
-            Expand(page, "expandInteriorColor1");
+            Expand(page, "expandInteriorColorButton");
             Assert.NotEmpty(Run(() => RowTexts(Field<ListView>(page, "intColorsListView"))));
-            Choose(Expand(page, "expandPackage1"), "packageListView", "Technology Package");
-            Choose(Expand(page, "expandAccessories1"), "accessoryListView", "Rear Lip Spoiler");
+            Choose(Expand(page, "expandPackageButton"), "packageListView", "Technology Package");
+            Choose(Expand(page, "expandAccessoriesButton"), "accessoryListView", "Rear Lip Spoiler");
             Assert.Equal("TEC!SPL", Request(page, "packages"));
         }
     }

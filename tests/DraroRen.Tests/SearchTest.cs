@@ -42,11 +42,11 @@ namespace DraroRen.Tests
         {
             Loaded(page);
             Choose(page, "mdlYearsListView", year);
-            Choose(Expand(page, "expandModel1"), "carlinesListView", models);
-            Choose(Expand(page, "expandTrim1"), "trimListView", "ALL TRIMS");
+            Choose(Expand(page, "expandModelButton"), "carlinesListView", models);
+            Choose(Expand(page, "expandTrimButton"), "trimListView", "ALL TRIMS");
             if (statuses.Length > 0)
             {
-                Choose(Expand(page, "expandStatus1"), "statusListView", statuses);
+                Choose(Expand(page, "expandStatusButton"), "statusListView", statuses);
             }
             Run(() => Click(page, "SUBMIT"));
             return Screen<ResultListPage>();

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace DraroRen.CustomRenderer
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public class View1 : StackLayout
+    public class WindowStickerView : StackLayout
     {
         /// <summary>
         /// Plain fields, not bindable: null until a caller assigns them.

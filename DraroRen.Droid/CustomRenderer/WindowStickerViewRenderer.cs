@@ -15,20 +15,20 @@ using DraroRen.CustomRenderer;
 using Xamarin.Forms.Platform.Android;
 using DraroRen.Droid.CustomRenderer;
 
-[assembly: ExportRenderer(typeof(View1), typeof(MyViewRenderer))]
+[assembly: ExportRenderer(typeof(WindowStickerView), typeof(WindowStickerViewRenderer))]
 namespace DraroRen.Droid.CustomRenderer
 {
-    public class MyViewRenderer : ViewRenderer<View1, Android.Views.View>
+    public class WindowStickerViewRenderer : ViewRenderer<WindowStickerView, Android.Views.View>
     {
         Context con;
-        View1 view1;
-        public MyViewRenderer(Context context) : base(context)
+        WindowStickerView stickerView;
+        public WindowStickerViewRenderer(Context context) : base(context)
         {
             con = context;
 
         }
 
-        protected override void OnElementChanged(ElementChangedEventArgs<View1> e)
+        protected override void OnElementChanged(ElementChangedEventArgs<WindowStickerView> e)
         {
             base.OnElementChanged(e);
 
@@ -39,7 +39,7 @@ namespace DraroRen.Droid.CustomRenderer
             }
             if (e.NewElement != null)
             {
-                view1 = e.NewElement;
+                stickerView = e.NewElement;
                 e.NewElement.OnShareBitmap += NewElement_OnShareBitmap;
                 e.NewElement.OnPrintBitmap += NewElement_OnPrintBitmap;
 
@@ -86,7 +86,7 @@ namespace DraroRen.Droid.CustomRenderer
                         Directory.CreateDirectory(app_WS.Path);
                     }
 
-                    var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
+                    var filepath = (app_WS.Path + "/" + stickerView.vin + ".pdf");
                     using (var filePathStream = new FileStream(filepath, FileMode.Create))
                     {
                         document.WriteTo(filePathStream);
@@ -95,7 +95,7 @@ namespace DraroRen.Droid.CustomRenderer
                     document.Close();
                     Intent intent = new Intent(Intent.ActionSend);
                     Android.Net.Uri uri = FileProvider.GetUriForFile(con, con.PackageName + ".fileprovider", new Java.IO.File(filepath));
-                    intent.PutExtra(Intent.ExtraText, ("Window Sticker for VIN " + view1.vin + " - Mobile Inventory Search Tracker"));
+                    intent.PutExtra(Intent.ExtraText, ("Window Sticker for VIN " + stickerView.vin + " - Mobile Inventory Search Tracker"));
                     intent.SetType("application/pdf");
                     intent.PutExtra(Intent.ExtraStream, uri);
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
@@ -143,7 +143,7 @@ namespace DraroRen.Droid.CustomRenderer
                         Directory.CreateDirectory(app_WS.Path);
                     }
 
-                    var filepath = (app_WS.Path + "/" + view1.vin + ".pdf");
+                    var filepath = (app_WS.Path + "/" + stickerView.vin + ".pdf");
                     using (var filePathStream = new FileStream(filepath, FileMode.Create))
                     {
                         document.WriteTo(filePathStream);
