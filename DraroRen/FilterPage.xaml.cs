@@ -150,9 +150,9 @@ namespace DraroRen
             {
                 filterNames = "";
                 Utilities.ExpandListView(saveSearchListView, savedSearches, expandSavedSearchesButton, savedSearchBoxView);
-                foreach (Filter mdlYear in savedSearches)
+                foreach (Filter savedSearch in savedSearches)
                 {
-                    filterNames += mdlYear.Name;
+                    filterNames += savedSearch.Name;
                 }
             }
             else

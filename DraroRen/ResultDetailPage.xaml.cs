@@ -105,9 +105,9 @@ namespace DraroRen
                     vin.Text = this.result.vin;
                     dlrName.Text = this.result.dlrname;
 
-                    string str = DateTime.Now.Year.ToString();
+                    string currentYear = DateTime.Now.Year.ToString();
 
-                    warrYear.Text = "2008-" + str + " Vehicles:";
+                    warrYear.Text = "2008-" + currentYear + " Vehicles:";
                     double destVal = 0;
                     if (this.result.destFee != null && this.result.destFee.Length > 1)
                     {
@@ -140,28 +140,28 @@ namespace DraroRen
 
                     int total = msrpVal - (int)destVal;
 
-                    XmlDocument rssXmlDoc = new XmlDocument();
-                    rssXmlDoc.XmlResolver = null;
-                    rssXmlDoc.LoadXml(stringXml);
-                    XmlElement root = rssXmlDoc.DocumentElement;
-                    String str3 = root.Attributes["status"].Value;
-                    if (str3.Equals("ok"))
+                    XmlDocument stickerXmlDoc = new XmlDocument();
+                    stickerXmlDoc.XmlResolver = null;
+                    stickerXmlDoc.LoadXml(stringXml);
+                    XmlElement root = stickerXmlDoc.DocumentElement;
+                    String status = root.Attributes["status"].Value;
+                    if (status.Equals("ok"))
                     {
                         XmlNodeList windowSticker = root.GetElementsByTagName("windowSticker");
                         if (windowSticker != null && windowSticker.Count > 0)
                         {
-                            XmlDocument safetyDoc = new XmlDocument();
-                            safetyDoc.LoadXml(windowSticker[0].OuterXml);
-                            var str1 = this.result.mdlyear + " " + this.result.carlineName + " " + this.result.trimName + " WINDOW STICKER";
-                            vehicleDesc.Text = str1;
+                            XmlDocument stickerDoc = new XmlDocument();
+                            stickerDoc.LoadXml(windowSticker[0].OuterXml);
+                            var description = this.result.mdlyear + " " + this.result.carlineName + " " + this.result.trimName + " WINDOW STICKER";
+                            vehicleDesc.Text = description;
 
-                            XmlNodeList assure = safetyDoc.GetElementsByTagName("assurance");
+                            XmlNodeList assure = stickerDoc.GetElementsByTagName("assurance");
                             if (assure != null && assure.Count > 0)
                             {
                                 assurance.Text = assure[0].InnerText;
                             }
 
-                            XmlNodeList vehicles = safetyDoc.GetElementsByTagName("vehicle");
+                            XmlNodeList vehicles = stickerDoc.GetElementsByTagName("vehicle");
                             if (vehicles != null && vehicles.Count > 0)
                             {
                                 XmlDocument vehicleDoc = new XmlDocument();
@@ -219,7 +219,7 @@ namespace DraroRen
                                     this.intColor.IsVisible = false;
                                 }
 
-                                int total2 = 0;
+                                int optionsTotal = 0;
                                 int chars = Device.RuntimePlatform == Device.Android ? 35 : 40;
                                 XmlNodeList packages = vehicleDoc.GetElementsByTagName("packages");
                                 if (packages != null && packages.Count > 0)
@@ -254,7 +254,7 @@ namespace DraroRen
                                                 packageObj.code = "$ " + price[0].InnerText;
                                                 try
                                                 {
-                                                    total2 = total2 + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+                                                    optionsTotal = optionsTotal + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -316,7 +316,7 @@ namespace DraroRen
 
                                                 try
                                                 {
-                                                    total2 = total2 + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+                                                    optionsTotal = optionsTotal + int.Parse(price[0].InnerText, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
                                                 }
                                                 catch (Exception e)
                                                 {
@@ -337,18 +337,18 @@ namespace DraroRen
                                     optionSL.IsVisible = false;
                                 }
 
-                                total = total - total2;
+                                total = total - optionsTotal;
                                 msrp.Text = "$ " + total.ToString();
 
-                                XmlNodeList generaldIsclaimer = vehicleDoc.GetElementsByTagName("generalDisclaimer");
+                                XmlNodeList disclaimer = vehicleDoc.GetElementsByTagName("generalDisclaimer");
 
-                                if (generaldIsclaimer != null && generaldIsclaimer.Count > 0 && generaldIsclaimer[0].InnerText.Length > 2)
+                                if (disclaimer != null && disclaimer.Count > 0 && disclaimer[0].InnerText.Length > 2)
                                 {
-                                    generalDisclaimer.Text = generaldIsclaimer[0].InnerText;
+                                    generalDisclaimer.Text = disclaimer[0].InnerText;
                                 }
                             }
 
-                            XmlNodeList dealers = safetyDoc.GetElementsByTagName("dealer");
+                            XmlNodeList dealers = stickerDoc.GetElementsByTagName("dealer");
                             if (dealers != null && dealers.Count > 0)
                             {
                                 XmlDocument dealerDoc = new XmlDocument();
@@ -388,22 +388,22 @@ namespace DraroRen
                                 }
                             }
 
-                            XmlNodeList standardF = safetyDoc.GetElementsByTagName("standardFeatures");
+                            XmlNodeList standardF = stickerDoc.GetElementsByTagName("standardFeatures");
                             if (standardF != null && standardF.Count > 0)
                             {
                                 XmlDocument standardFDoc = new XmlDocument();
                                 standardFDoc.LoadXml(standardF[0].OuterXml);
 
-                                setListVew(standardFDoc, "safetyAndSecurityFeatures", "safetyAndSecurityFeature"
+                                setListView(standardFDoc, "safetyAndSecurityFeatures", "safetyAndSecurityFeature"
                                            ,safetyListView,SafetyIns);
 
-                                setListVew(standardFDoc, "interiorFeatures", "interiorFeature"
+                                setListView(standardFDoc, "interiorFeatures", "interiorFeature"
                                            ,interiorListView,interiorIns);
 
-                                setListVew(standardFDoc, "exteriorFeatures", "exteriorFeature"
+                                setListView(standardFDoc, "exteriorFeatures", "exteriorFeature"
                                            , exteriorListView,exteriorIns);
 
-                                setListVew(standardFDoc, "engineAndMechanicalFeatures", "engineAndMechanicalFeature"
+                                setListView(standardFDoc, "engineAndMechanicalFeatures", "engineAndMechanicalFeature"
                                            , engineListView,engineIns);
                             }
                             else
@@ -411,7 +411,7 @@ namespace DraroRen
                                 featuresIns.IsVisible = false;
                             }
 
-                            XmlNodeList fuel = safetyDoc.GetElementsByTagName("fuelInformation");
+                            XmlNodeList fuel = stickerDoc.GetElementsByTagName("fuelInformation");
                             if (fuel != null && fuel.Count > 0)
                             {
                                 XmlDocument fuelDoc = new XmlDocument();
@@ -454,7 +454,7 @@ namespace DraroRen
                                 }
                             }
 
-                            XmlNodeList warr = safetyDoc.GetElementsByTagName("warranties");
+                            XmlNodeList warr = stickerDoc.GetElementsByTagName("warranties");
                             if (warr != null && warr.Count > 0)
                             {
                                 XmlDocument warrDoc = new XmlDocument();
@@ -475,7 +475,7 @@ namespace DraroRen
                             }
                         }
                     }
-                    else if (str3.Equals("fail"))
+                    else if (status.Equals("fail"))
                     {
                         XmlNodeList errors = root.GetElementsByTagName("errors");
                         if (errors != null && errors.Count > 0)
@@ -514,31 +514,31 @@ namespace DraroRen
             this.Navigation.PopAsync();
         }
 
-        public void setListVew(XmlDocument mainDoc,string primaryTag,string tag,ListView lv,StackLayout sl)
+        public void setListView(XmlDocument mainDoc,string primaryTag,string tag,ListView lv,StackLayout sl)
         {
-            XmlNodeList safetyNodes = mainDoc.GetElementsByTagName(primaryTag);
+            XmlNodeList sectionNodes = mainDoc.GetElementsByTagName(primaryTag);
             double height = 0;
-             int parseVal = Device.RuntimePlatform == Device.Android ? 24 : 20;
-             if (safetyNodes != null && safetyNodes.Count > 0)
+             int rowHeight = Device.RuntimePlatform == Device.Android ? 24 : 20;
+             if (sectionNodes != null && sectionNodes.Count > 0)
             {
-                XmlDocument safetyDoc = new XmlDocument();
-                safetyDoc.LoadXml(safetyNodes[0].OuterXml);
+                XmlDocument sectionDoc = new XmlDocument();
+                sectionDoc.LoadXml(sectionNodes[0].OuterXml);
 
                
-                XmlNodeList safety = safetyDoc.GetElementsByTagName(tag);
-                if (safety != null && safety.Count > 0)
+                XmlNodeList items = sectionDoc.GetElementsByTagName(tag);
+                if (items != null && items.Count > 0)
                 {
-                    List<string> mydataarray = new List<string>();
-                    foreach (XmlNode node in safety)
+                    List<string> itemTexts = new List<string>();
+                    foreach (XmlNode node in items)
                     {                         
-                        mydataarray.Add(node.InnerText);
+                        itemTexts.Add(node.InnerText);
                         int stringLen = node.InnerText.Length;
                         int div = (stringLen / 45) + 1;
-                        height = height + (parseVal * div);
+                        height = height + (rowHeight * div);
 
                     }
 
-                    lv.ItemsSource = mydataarray;
+                    lv.ItemsSource = itemTexts;
                     lv.HeightRequest = height;
 
                 }
@@ -556,18 +556,18 @@ namespace DraroRen
 
         }
 
-        void AddLabeltoGrid(XmlDocument mainDoc, string primaryTag, string tag, Grid grid)
+        void AddLabelToGrid(XmlDocument mainDoc, string primaryTag, string tag, Grid grid)
         {
-            XmlNodeList optionss = mainDoc.GetElementsByTagName(primaryTag);
-            if (optionss != null && optionss.Count > 0)
+            XmlNodeList sectionNodes = mainDoc.GetElementsByTagName(primaryTag);
+            if (sectionNodes != null && sectionNodes.Count > 0)
             {
-                XmlDocument safetyDoc = new XmlDocument();
-                safetyDoc.LoadXml(optionss[0].OuterXml);
+                XmlDocument sectionDoc = new XmlDocument();
+                sectionDoc.LoadXml(sectionNodes[0].OuterXml);
 
-                XmlNodeList saftey = safetyDoc.GetElementsByTagName(tag);
-                if (saftey != null && saftey.Count > 0)
+                XmlNodeList items = sectionDoc.GetElementsByTagName(tag);
+                if (items != null && items.Count > 0)
                 {
-                    for (int i = 0; i < saftey.Count; i++)
+                    for (int i = 0; i < items.Count; i++)
                     {
 
                         StackLayout layout = new StackLayout
@@ -587,7 +587,7 @@ namespace DraroRen
 
                         Label lblq = new Label
                         {
-                            Text = saftey[i].InnerText,
+                            Text = items[i].InnerText,
                             TextColor = Color.FromHex("#101010"),
                             FontSize = 14
                         };

@@ -95,9 +95,9 @@ namespace DraroRen
             doc.LoadXml(xml);
             foreach (XmlNode vehicle in doc.DocumentElement.GetElementsByTagName("vehicles"))
             {
-                XmlDocument doc1 = new XmlDocument();
-                doc1.LoadXml(vehicle.OuterXml);
-                XmlElement rootNode = doc1.DocumentElement;
+                XmlDocument vehicleDoc = new XmlDocument();
+                vehicleDoc.LoadXml(vehicle.OuterXml);
+                XmlElement rootNode = vehicleDoc.DocumentElement;
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(Result));
                 Result result;
                 using (TextReader reader = new StringReader(rootNode.OuterXml))

@@ -36,11 +36,11 @@ namespace DraroRen.Droid.CustomRenderer
             // The bgentry shape is shared with RoundedBorderEntryRenderer, so both controls get
             // the same border.
             var bgPicker = AndroidX.Core.Content.ContextCompat.GetDrawable(Context, Resource.Drawable.bgentry);
-            Drawable[] layers2 = { bgPicker, GetDrawable(imagePath) };
-            var layerDrawable2 = new LayerDrawable(layers2);
+            Drawable[] layers = { bgPicker, GetDrawable(imagePath) };
+            var layerDrawable = new LayerDrawable(layers);
             // Zero insets on all sides make the border layer fill the control bounds.
-            layerDrawable2.SetLayerInset(0, 0, 0, 0, 0);
-            return layerDrawable2;
+            layerDrawable.SetLayerInset(0, 0, 0, 0, 0);
+            return layerDrawable;
         }
         BitmapDrawable GetDrawable(string imagePath)
         {

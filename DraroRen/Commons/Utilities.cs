@@ -187,20 +187,20 @@ namespace DraroRen.Commons
         public static string getURLPathAcToEnv()
         {
             string environment = getEnvironmentValue();
-            String corporateCheckURL = "";
+            String apiURL = "";
             switch (environment)
             {
                 case "TEST":
-                    corporateCheckURL = "https://portaltest.example/m371/InventoryTracker/api/";
+                    apiURL = "https://portaltest.example/m371/InventoryTracker/api/";
                     break;
                 case "QA":
-                    corporateCheckURL = "https://portaltest.example/m271/InventoryTracker/api/";
+                    apiURL = "https://portaltest.example/m271/InventoryTracker/api/";
                     break;
                 case "PROD":
-                    corporateCheckURL = "https://portal.example/m171/InventoryTracker/api/";
+                    apiURL = "https://portal.example/m171/InventoryTracker/api/";
                     break;
             }
-            return corporateCheckURL;
+            return apiURL;
         }
 
         /// <summary>
@@ -409,9 +409,9 @@ namespace DraroRen.Commons
         /// The value is stored as given. Only null or one-character values are replaced with PROD
         /// when read back.
         /// </summary>
-        public static void saveEnvironment(String enviromentValue)
+        public static void saveEnvironment(String environmentValue)
         {
-            SQLiteManager.SharedInstance().SaveEnvironment(enviromentValue);
+            SQLiteManager.SharedInstance().SaveEnvironment(environmentValue);
         }
 
         public static void deleteAllDataFromSQlite()
@@ -426,12 +426,12 @@ namespace DraroRen.Commons
         /// </summary>
         public static int getHeightOfListView(int count)
         {
-            var cellHight = 42;
+            var cellHeight = 42;
             if (Xamarin.Forms.Device.RuntimePlatform == "Android")
             {
-                cellHight = 45;
+                cellHeight = 45;
             }
-            return (count * cellHight);
+            return (count * cellHeight);
         }
         /// <summary>
         /// From six rows on, the height is capped at 240. Below that it is count times the row
@@ -440,15 +440,15 @@ namespace DraroRen.Commons
         /// </summary>
         public static int getHeightOfFilterList(int count)
         {
-            var cellHight = 40;
+            var cellHeight = 40;
             if (Xamarin.Forms.Device.RuntimePlatform == "Android")
             {
-                cellHight = 44;
+                cellHeight = 44;
             }
             var listHeight = 240;
             if (count < 6)
             {
-                listHeight = (count * cellHight);
+                listHeight = (count * cellHeight);
             }
             return listHeight;
         }
@@ -460,8 +460,8 @@ namespace DraroRen.Commons
     public static void DeleteUser()
     {
         LoginModel loginModel = new LoginModel();
-        UserType userTyp = new UserType();
-        loginModel.UserType = userTyp;
+        UserType userType = new UserType();
+        loginModel.UserType = userType;
         SQLiteManager.SharedInstance().SaveUserPreferences(loginModel);
     }
 
