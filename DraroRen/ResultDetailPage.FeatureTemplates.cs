@@ -19,8 +19,8 @@ namespace DraroRen
         {
             return new DataTemplate(() =>
             {
-                Label bulletLabel = new Label() { FontSize = 14, TextColor = Color.FromRgb(16, 16, 16), Text = "• " };
-                Label itemLabel = new Label() { FontSize = 14, TextColor = Color.FromRgb(16, 16, 16) };
+                Label bulletLabel = new Label() { FontSize = 14, TextColor = ItemTextColor, Text = "• " };
+                Label itemLabel = new Label() { FontSize = 14, TextColor = ItemTextColor };
                 itemLabel.SetBinding(Label.TextProperty, ".");
 
                 StackLayout itemLayout = new StackLayout()

@@ -22,7 +22,7 @@ namespace DraroRen
                     HorizontalTextAlignment = TextAlignment.Start,
                     FontFamily = GetSemiBoldFont(),
                     FontSize = 14,
-                    TextColor = Color.FromHex("#101010")
+                    TextColor = ItemTextColor
                 };
                 nameLabel.SetBinding(Label.TextProperty, "name");
 
@@ -32,7 +32,7 @@ namespace DraroRen
                     HorizontalTextAlignment = TextAlignment.End,
                     FontFamily = GetSemiBoldFont(),
                     FontSize = 14,
-                    TextColor = Color.FromHex("#101010")
+                    TextColor = ItemTextColor
                 };
                 codeLabel.SetBinding(Label.TextProperty, "code");
 

@@ -105,9 +105,7 @@ namespace DraroRen
                     vin.Text = this.result.vin;
                     dlrName.Text = this.result.dlrname;
 
-                    string currentYear = DateTime.Now.Year.ToString();
-
-                    warrYear.Text = "2008-" + currentYear + " Vehicles:";
+                    warrYear.Text = "2008-" + DateTime.Now.Year + " Vehicles:";
                     double destVal = 0;
                     if (this.result.destFee != null && this.result.destFee.Length > 1)
                     {
@@ -580,7 +578,7 @@ namespace DraroRen
                         Label lbl = new Label
                         {
                             Text = "-     ",
-                            TextColor = Color.FromHex("#101010"),
+                            TextColor = ItemTextColor,
                             FontSize = 14
                         };
                         layout.Children.Add(lbl);
@@ -588,7 +586,7 @@ namespace DraroRen
                         Label lblq = new Label
                         {
                             Text = items[i].InnerText,
-                            TextColor = Color.FromHex("#101010"),
+                            TextColor = ItemTextColor,
                             FontSize = 14
                         };
                         layout.Children.Add(lblq);

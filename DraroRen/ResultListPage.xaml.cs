@@ -240,8 +240,6 @@ namespace DraroRen
 
                 String regcode = (userType.rgnCd.Equals("NA")) ? "Others" : userType.rgnCd;
                 mc.CaptureSearchAnalytics(req,userId,userType.userType,regcode);
-                String resultData = (string)((Dictionary<string, object>)result)[RequestID];
-
             }
         }
 

@@ -21,8 +21,8 @@ namespace DraroRen
             var currentVersion = DependencyService.Get<IAppVersionAndBuild>().GetVersionNumber();
             DependencyService.Get<IAppVersionAndBuild>().GetBuildNumber();
             versionLabel.Text = "Ver. " + currentVersion;
-            var currenEnv = Utilities.getEnvironmentValue();
-            switch (currenEnv)
+            var currentEnv = Utilities.getEnvironmentValue();
+            switch (currentEnv)
             {
                 case "PROD":
                     envRadio.SelectedIndex = 0;

@@ -427,7 +427,7 @@ namespace DraroRen.Commons
         public static int getHeightOfListView(int count)
         {
             var cellHeight = 42;
-            if (Xamarin.Forms.Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 cellHeight = 45;
             }
@@ -441,7 +441,7 @@ namespace DraroRen.Commons
         public static int getHeightOfFilterList(int count)
         {
             var cellHeight = 40;
-            if (Xamarin.Forms.Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 cellHeight = 44;
             }
