@@ -433,17 +433,17 @@ namespace DraroRen
                                     fuelCost.Text = "$ " + fuelcost[0].InnerText;
                                 }
 
-                                XmlNodeList epaTextcost = fuelDoc.GetElementsByTagName("epaTexts");
-                                if (epaTextcost != null && epaTextcost.Count > 0)
+                                XmlNodeList epaTexts = fuelDoc.GetElementsByTagName("epaTexts");
+                                if (epaTexts != null && epaTexts.Count > 0)
                                 {
                                     XmlDocument epaDoc = new XmlDocument();
-                                    epaDoc.LoadXml(epaTextcost[0].OuterXml);
+                                    epaDoc.LoadXml(epaTexts[0].OuterXml);
 
-                                    XmlNodeList epad = epaDoc.GetElementsByTagName("epaText");
-                                    if (epad != null && epad.Count > 1)
+                                    XmlNodeList epaText = epaDoc.GetElementsByTagName("epaText");
+                                    if (epaText != null && epaText.Count > 1)
                                     {
-                                        epa1.Text = epad[0].InnerText + ".";
-                                        epa2.Text = epad[1].InnerText;
+                                        epa1.Text = epaText[0].InnerText + ".";
+                                        epa2.Text = epaText[1].InnerText;
                                     }
                                     else
                                     {

@@ -17,7 +17,7 @@ namespace DraroRen
 		private StackLayout resultSL;
 		private Label vehicleCount;
 		private ListView listView;
-		private Button CloseButton;
+		private Button footerRefineFilterButton;
 		private StackLayout NoResultSL;
 		private Button refineFilterButton;
 		private Button refineButton;
@@ -101,7 +101,7 @@ namespace DraroRen
             };
             listView.ItemTapped += ListviewTapped;
 
-            CloseButton = new Button
+            footerRefineFilterButton = new Button
             {
                 Margin = new Thickness(20),
                 Text = "REFINE FILTER",
@@ -113,8 +113,8 @@ namespace DraroRen
                 HeightRequest = 40,
                 WidthRequest = 250
             };
-            CloseButton.Clicked += RefineFilterClicked;
-            listView.Footer = CloseButton;
+            footerRefineFilterButton.Clicked += RefineFilterClicked;
+            listView.Footer = footerRefineFilterButton;
 
             var itemTemplate = new ResultItemTemplate { root = this };
             listView.ItemTemplate = new DataTemplate(itemTemplate.LoadDataTemplate);

@@ -458,21 +458,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        MdlYearsReq req = new MdlYearsReq
+                        MdlYearsReq item = new MdlYearsReq
                         {
                             mdlYear = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                MdlYearsReq req = new MdlYearsReq
+                MdlYearsReq item = new MdlYearsReq
                 {
                     mdlYear = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
             return returnList;
         }
@@ -487,21 +487,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        CarlinesReq req = new CarlinesReq
+                        CarlinesReq item = new CarlinesReq
                         {
                             carline = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                CarlinesReq req = new CarlinesReq
+                CarlinesReq item = new CarlinesReq
                 {
                     carline = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
             return returnList;
         }
@@ -516,21 +516,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        TrimsReq req = new TrimsReq
+                        TrimsReq item = new TrimsReq
                         {
                             trim = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                TrimsReq req = new TrimsReq
+                TrimsReq item = new TrimsReq
                 {
                     trim = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
             return returnList;
         }
@@ -546,21 +546,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        ExtColorsReq req = new ExtColorsReq
+                        ExtColorsReq item = new ExtColorsReq
                         {
                             extColor = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                ExtColorsReq req = new ExtColorsReq
+                ExtColorsReq item = new ExtColorsReq
                 {
                     extColor = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
 
             return returnList;
@@ -578,21 +578,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        IntColorsReq req = new IntColorsReq
+                        IntColorsReq item = new IntColorsReq
                         {
                             intColor = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                IntColorsReq req = new IntColorsReq
+                IntColorsReq item = new IntColorsReq
                 {
                     intColor = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
             return returnList;
         }
@@ -607,21 +607,21 @@ namespace DraroRen
                 {
                     foreach (string val in parameterList)
                     {
-                        OptionsReq req = new OptionsReq
+                        OptionsReq item = new OptionsReq
                         {
                             option = val
                         };
-                        returnList.Add(req);
+                        returnList.Add(item);
                     }
                 }
             }
             else if (parameter.Length > 1)
             {
-                OptionsReq req = new OptionsReq
+                OptionsReq item = new OptionsReq
                 {
                     option = parameter
                 };
-                returnList.Add(req);
+                returnList.Add(item);
             }
             return returnList;
         }
@@ -639,11 +639,11 @@ namespace DraroRen
                     {
                         if (i != 0)
                         {
-                            DealerReq req = new DealerReq
+                            DealerReq item = new DealerReq
                             {
                                 dealerCode = parameterList[i]
                             };
-                            returnList.Add(req);
+                            returnList.Add(item);
                         }
                     }
                 }
@@ -684,44 +684,44 @@ namespace DraroRen
             {
                 if (vals[0] == 'Y')
                 {
-                    StatusesReq req = new StatusesReq
+                    StatusesReq item = new StatusesReq
                     {
                        status = "DEALER INVENTORY"
                     };
-                    returnList.Add(req);
+                    returnList.Add(item);
                 }
 
                 if (vals[1] == 'Y')
                 {
-                    StatusesReq req = new StatusesReq
+                    StatusesReq item = new StatusesReq
                     {
                         status = "PORT"
                     };
-                    returnList.Add(req);
+                    returnList.Add(item);
                 }
                 if (vals[2] == 'Y')
                 {
-                    StatusesReq req = new StatusesReq
+                    StatusesReq item = new StatusesReq
                     {
                         status = "TRANSIT"
                     };
-                    returnList.Add(req);
+                    returnList.Add(item);
                 }
                 if (vals[3] == 'Y')
                 {
-                    StatusesReq req = new StatusesReq
+                    StatusesReq item = new StatusesReq
                     {
                         status = "FACTORY"
                     };
-                    returnList.Add(req);
+                    returnList.Add(item);
                 }
                 if (vals[4] == 'Y')
                 {
-                    StatusesReq req = new StatusesReq
+                    StatusesReq item = new StatusesReq
                     {
                         status = "CATEGORY 5"
                     };
-                    returnList.Add(req);
+                    returnList.Add(item);
                 }
 
             }

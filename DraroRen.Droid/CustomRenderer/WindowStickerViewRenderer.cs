@@ -51,9 +51,9 @@ namespace DraroRen.Droid.CustomRenderer
 
             if (ViewGroup != null)
             {
-                var grid = ViewGroup.GetChildAt(0);
-                int Width = grid.Width;
-                int Height = grid.Height;
+                var content = ViewGroup.GetChildAt(0);
+                int Width = content.Width;
+                int Height = content.Height;
                 Bitmap bitmap = Bitmap.CreateBitmap(Width,
                           Height, Bitmap.Config.Argb8888);
                 Canvas canvas = new Canvas(bitmap);
@@ -80,13 +80,13 @@ namespace DraroRen.Droid.CustomRenderer
 
                     document.FinishPage(page);
 
-                    Java.IO.File app_WS = Android.App.Application.Context.GetExternalFilesDir("WS");
-                    if (!File.Exists(app_WS.Path))
+                    Java.IO.File stickerFolder = Android.App.Application.Context.GetExternalFilesDir("WS");
+                    if (!File.Exists(stickerFolder.Path))
                     {
-                        Directory.CreateDirectory(app_WS.Path);
+                        Directory.CreateDirectory(stickerFolder.Path);
                     }
 
-                    var filepath = (app_WS.Path + "/" + stickerView.vin + ".pdf");
+                    var filepath = (stickerFolder.Path + "/" + stickerView.vin + ".pdf");
                     using (var filePathStream = new FileStream(filepath, FileMode.Create))
                     {
                         document.WriteTo(filePathStream);
@@ -109,9 +109,9 @@ namespace DraroRen.Droid.CustomRenderer
         {
             if (ViewGroup != null)
             {
-                var grid = ViewGroup.GetChildAt(0);
-                int Width = grid.Width;
-                int Height = grid.Height;
+                var content = ViewGroup.GetChildAt(0);
+                int Width = content.Width;
+                int Height = content.Height;
                 Bitmap bitmap = Bitmap.CreateBitmap(Width,
                           Height, Bitmap.Config.Argb8888);
                 Canvas canvas = new Canvas(bitmap);
@@ -137,13 +137,13 @@ namespace DraroRen.Droid.CustomRenderer
 
                     document.FinishPage(page);
 
-                    Java.IO.File app_WS = Android.App.Application.Context.GetExternalFilesDir("WS");
-                    if (!File.Exists(app_WS.Path))
+                    Java.IO.File stickerFolder = Android.App.Application.Context.GetExternalFilesDir("WS");
+                    if (!File.Exists(stickerFolder.Path))
                     {
-                        Directory.CreateDirectory(app_WS.Path);
+                        Directory.CreateDirectory(stickerFolder.Path);
                     }
 
-                    var filepath = (app_WS.Path + "/" + stickerView.vin + ".pdf");
+                    var filepath = (stickerFolder.Path + "/" + stickerView.vin + ".pdf");
                     using (var filePathStream = new FileStream(filepath, FileMode.Create))
                     {
                         document.WriteTo(filePathStream);

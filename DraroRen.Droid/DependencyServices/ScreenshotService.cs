@@ -15,7 +15,7 @@ namespace DraroRen.Droid.DependencyServices
         {
             if (Activity == null)
             {
-                throw new Exception("You have to set ScreenshotManager.Activity in your Android project");
+                throw new Exception("You have to set ScreenshotService.Activity in your Android project");
             }
 
             // DecorView covers the whole window, including the system bar areas.
