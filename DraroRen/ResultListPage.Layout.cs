@@ -432,7 +432,7 @@ namespace DraroRen
         }
 
         /// <summary>
-        /// Row template of the result list: the row that ResultListPage.xaml describes.
+        /// Row template of the result list: the row that ResultItemCell.xaml describes.
         /// </summary>
         private sealed class ResultItemTemplate
         {

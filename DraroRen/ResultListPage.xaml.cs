@@ -729,15 +729,4 @@ namespace DraroRen
             return returnList;
         }
     }
-
-    /// <summary>
-    /// A row of the result list, as ResultListPage.xaml describes it.
-    /// </summary>
-    public partial class ResultItemCell : ViewCell
-    {
-        public ResultItemCell()
-        {
-            InitializeComponent();
-        }
-    }
 }
