@@ -78,9 +78,9 @@ namespace Android.Graphics
         static void WriteChunk(Stream stream, string type, byte[] data)
         {
             var body = Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
-            var number = new byte[4];
-            BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
-            stream.Write(number, 0, 4);
+            var word = new byte[4];
+            BinaryPrimitives.WriteInt32BigEndian(word, data.Length);
+            stream.Write(word, 0, 4);
             stream.Write(body, 0, body.Length);
             uint crc = 0xFFFFFFFF;
             foreach (var b in body)
@@ -91,8 +91,8 @@ namespace Android.Graphics
                     crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
                 }
             }
-            BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
-            stream.Write(number, 0, 4);
+            BinaryPrimitives.WriteUInt32BigEndian(word, ~crc);
+            stream.Write(word, 0, 4);
         }
 
         public sealed class Config

@@ -1,4 +1,4 @@
-// Stand-in of the Android host: the small types 002 calls (Android.Net.Uri, Android.OS.Bundle and
+// Stand-in of the Android host: the small types the app calls (Android.Net.Uri, Android.OS.Bundle and
 // FileUriExposedException, Java.IO.File, AndroidX ContextCompat and FileProvider, Android.Runtime.ResourceIdManager)
 // and Firebase Analytics, which prints each event as "ANALYTICS: <name> {k=v, ...}" instead of sending it.
 using System;
@@ -107,9 +107,9 @@ namespace AndroidX.Core.Content
         /// </summary>
         public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
         {
-            var paths = context.PackageManager.ProviderPaths(authority);
+            var pathsResource = context.PackageManager.ProviderPaths(authority);
             var path = System.IO.Path.GetFullPath(file.Path);
-            foreach (var root in paths == null ? new XElement[0] : context.Resources.GetXml(paths).Elements("external-files-path"))
+            foreach (var root in pathsResource == null ? new XElement[0] : context.Resources.GetXml(pathsResource).Elements("external-files-path"))
             {
                 var folder = System.IO.Path.GetFullPath(System.IO.Path.Combine(context.GetExternalFilesDir(null).Path,
                     (string)root.Attribute("path") ?? "")).TrimEnd('/') + "/";

@@ -38,7 +38,7 @@ namespace InventoryServer
             store.ForceUpdateA = builder.Configuration["ForceUpdateA"] ?? store.ForceUpdateA;
             builder.Services.AddSingleton(store);
             var app = builder.Build();
-            app.Map("{**path}", (HttpContext http, Store s) => Handle(http, s));
+            app.Map("{**path}", (HttpContext http, Store store) => Handle(http, store));
             return app;
         }
 
@@ -111,8 +111,8 @@ namespace InventoryServer
                     .SelectMany(v => v.Accessories).Select(store.AccessoryOf).Select(a => (a.Code, a.Name))),
                 ("api/getAllStatus", false) => Values(Store.StatusCategories.Select(s => (s, s)), false),
                 ("api/getResults", true) => await WithXml(http,
-                    r => Vehicles(store, store.Find(SearchOf(r, V(r, "dlrCodes"))))),
-                ("api/saveSearch", true) => await WithXml(http, r => SaveSearch(store, r)),
+                    request => Vehicles(store, store.Find(SearchOf(request, V(request, "dlrCodes"))))),
+                ("api/saveSearch", true) => await WithXml(http, request => SaveSearch(store, request)),
                 ("api/getSavedSearches", false) => Values(store.SavedSearches(Q("userId"))
                     .Select(s => (s.Name, s.Name)), false),
                 ("api/getSavedFilterResult", false) => store.FindSearch(Q("userId"), Q("filterName")) is SavedSearch s
@@ -165,18 +165,19 @@ namespace InventoryServer
         static IEnumerable<Vehicle> Filtered(Store store, Func<string, string> q) =>
             store.VehiclesOf(q("mdlYrs"), q("carlines"), q("trims"));
 
-        static Search SearchOf(XElement r, string dlrCodes) => new Search(dlrCodes, V(r, "mdlyears"), V(r, "carlines"),
-            V(r, "trims"), V(r, "extcolors"), V(r, "intcolors"), V(r, "packages"), V(r, "statuses"));
+        static Search SearchOf(XElement request, string dlrCodes) => new Search(dlrCodes, V(request, "mdlyears"),
+            V(request, "carlines"), V(request, "trims"), V(request, "extcolors"), V(request, "intcolors"), V(request, "packages"),
+            V(request, "statuses"));
 
-        static IResult SaveSearch(Store store, XElement r)
+        static IResult SaveSearch(Store store, XElement request)
         {
-            var userId = V(r, "userid");
-            var name = V(r, "name");
+            var userId = V(request, "userid");
+            var name = V(request, "name");
             if (userId == "" || name == "")
             {
                 return BadRequest();
             }
-            return store.SaveSearch(userId, new SavedSearch(name, SearchOf(r, null))) ? StatusOk(true)
+            return store.SaveSearch(userId, new SavedSearch(name, SearchOf(request, null))) ? StatusOk(true)
                 : Results.Text("Search name already used", "text/plain", Encoding.UTF8, 409);
         }
 

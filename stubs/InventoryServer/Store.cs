@@ -138,13 +138,13 @@ namespace InventoryServer
         {
             var dealers = Codes(s.DlrCodes);
             var ext = Codes(s.ExtColors);
-            var inside = Codes(s.IntColors);
+            var interior = Codes(s.IntColors);
             var options = Codes(s.Packages);
             var flags = s.Statuses ?? "";
             return VehiclesOf(s.MdlYears, s.Carlines, s.Trims)
                 .Where(v => dealers.Contains(v.Dealer)
                     && (ext.Count == 0 || ext.Contains(v.Ext))
-                    && (inside.Count == 0 || inside.Contains(v.Int))
+                    && (interior.Count == 0 || interior.Contains(v.Int))
                     && (options.Count == 0 || v.Packages.Concat(v.Accessories).Any(options.Contains))
                     && StatusCategory(v) is int i && i >= 0 && i < flags.Length && flags[i] == 'Y')
                 .ToList();

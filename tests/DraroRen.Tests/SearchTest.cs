@@ -64,7 +64,7 @@ namespace DraroRen.Tests
 
         protected static Model.Result[] Results(ResultListPage page)
         {
-            return Run(() => ((ListView)Field<ListView>(page, "listView")).ItemsSource.Cast<Model.Result>().ToArray());
+            return Run(() => Field<ListView>(page, "listView").ItemsSource.Cast<Model.Result>().ToArray());
         }
     }
 }

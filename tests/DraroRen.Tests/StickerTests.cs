@@ -18,8 +18,7 @@ namespace DraroRen.Tests
         {
             Run(() =>
             {
-                ListView list = Field<ListView>(page, "listView");
-                list.NotifyRowTapped(Array.FindIndex(Results(page), result => match(result)));
+                Field<ListView>(page, "listView").NotifyRowTapped(Array.FindIndex(Results(page), result => match(result)));
             });
         }
 
