@@ -202,7 +202,7 @@ namespace DraroRen
             Utilities.ExpandDealerListView(dealerListView, dealers, expandDealers, dealerBoxView);
         }
 
-        public void ConnectionWasSuccessFullWithResult(object result, string RequestID)
+        public void ConnectionWasSuccessfulWithResult(object result, string RequestID)
         {
             IsBusy = false;
             string resultString = (string)((Dictionary<string, object>)result)[RequestID];

@@ -16,7 +16,7 @@ namespace DraroRen
 {
     public partial class FilterPage : ContentPage, IConnectionCallbacks
     {
-        public void ConnectionWasSuccessFullWithResult(object result, string RequestID)
+        public void ConnectionWasSuccessfulWithResult(object result, string RequestID)
         {
             IsBusy = false;
             string resultString = (string)((Dictionary<string, object>)result)[RequestID];

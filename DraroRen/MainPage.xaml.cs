@@ -65,7 +65,7 @@ namespace DraroRen
             }
         }
 
-        public void ConnectionWasSuccessFullWithResult(object result, string RequestID)
+        public void ConnectionWasSuccessfulWithResult(object result, string RequestID)
         {
             var response = (Dictionary<string, object>)result;
             try

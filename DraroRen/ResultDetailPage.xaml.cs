@@ -39,7 +39,7 @@ namespace DraroRen
             if (result != null)
             {
                 this.IsBusy = true;
-                mainController.GetDealerData(result.vin, result.dlrcode, this,Defines.WindowStickerRequestServerHit);
+                mainController.GetWindowSticker(result.vin, result.dlrcode, this,Defines.WindowStickerRequestServerHit);
             }
             else
             {
@@ -89,7 +89,7 @@ namespace DraroRen
 
         #region Connection Mgr Implementation
 
-     public   void ConnectionWasSuccessFullWithResult(object obj, string RequestID)
+     public   void ConnectionWasSuccessfulWithResult(object obj, string RequestID)
         {
             if (RequestID.Equals(Defines.WindowStickerRequestServerHit))
             {

@@ -196,7 +196,7 @@ namespace DraroRen
 
 
 
-        public void ConnectionWasSuccessFullWithResult(object result, string RequestID)
+        public void ConnectionWasSuccessfulWithResult(object result, string RequestID)
         {
 
             if (RequestID.Equals(Defines.GetResultListRequestServerHit) || RequestID.Equals(Defines.GetSavedFilterResultServerHit))

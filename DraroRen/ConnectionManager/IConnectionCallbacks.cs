@@ -5,7 +5,7 @@ namespace DraroRen.ConnectionManager
     /// </summary>
     public interface IConnectionCallbacks
     {
-        void ConnectionWasSuccessFullWithResult(System.Object result, string RequestID);
+        void ConnectionWasSuccessfulWithResult(System.Object result, string RequestID);
         void ConnectionFailedWithError(System.Object error, string RequestID);
 
     }

@@ -106,7 +106,7 @@ namespace DraroRen.ConnectionManager
             Send(Utilities.sendToEDW() + Escape(userId), "application/json", JsonConvert.SerializeObject(request), connectionCallbacks, requestID);
         }
 
-        public void GetDealerData(string vin, string dealerCode, IConnectionCallbacks connectionCallbacks, string requestID)
+        public void GetWindowSticker(string vin, string dealerCode, IConnectionCallbacks connectionCallbacks, string requestID)
         {
             CommonGetRequest(Utilities.windowSticker() + "?vin=" + Escape(vin) + "&dealerCode=" + Escape(dealerCode), connectionCallbacks, requestID);
         }
@@ -144,7 +144,7 @@ namespace DraroRen.ConnectionManager
         public void notifyHTTPResponse(object result, string RequestID)
         {
             IConnectionCallbacks connectionCallbacks = CallbacksFor(RequestID);
-            Device.BeginInvokeOnMainThread(() => connectionCallbacks.ConnectionWasSuccessFullWithResult(result, RequestID));
+            Device.BeginInvokeOnMainThread(() => connectionCallbacks.ConnectionWasSuccessfulWithResult(result, RequestID));
         }
 
         public void notifyHTTPError(object result, string RequestID)

@@ -60,7 +60,7 @@ namespace DraroRen.Tests
             const string Row = "<vehicles><vin>{0}</vin><dlrcode>20345</dlrcode>{1}<eta>0001-01-01</eta><msrp>26190</msrp><dayinstock>3</dayinstock></vehicles>";
             string xml = "<response>" + string.Format(Row, "5LRAVB41XSA100101", "<status>Dealer Inventory</status>") + string.Format(Row, "5LRAVB41XSA100102", "") + "</response>";
 
-            Run(() => page.ConnectionWasSuccessFullWithResult(new Dictionary<string, object> { [Defines.GetResultListRequestServerHit] = xml }, Defines.GetResultListRequestServerHit));
+            Run(() => page.ConnectionWasSuccessfulWithResult(new Dictionary<string, object> { [Defines.GetResultListRequestServerHit] = xml }, Defines.GetResultListRequestServerHit));
 
             Assert.Equal(new[] { "5LRAVB41XSA100101" }, Results(page).Select(result => result.vin));
         }
